@@ -1,0 +1,21 @@
+using System;
+using System.Xml.Linq;
+
+namespace Configuration.Generator.Exceptions
+{
+    public class InvalidConfigurationException : Exception
+    {
+        public XElement InvalidElement { get; set; }
+
+        public bool HasInvalidElement => InvalidElement != null;
+
+        public InvalidConfigurationException(string message) : base(message)
+        {
+        }
+
+        public InvalidConfigurationException(string message, XElement element) : base(message)
+        {
+            InvalidElement = element;
+        }
+    }
+}

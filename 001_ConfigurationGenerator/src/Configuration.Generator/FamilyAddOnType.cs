@@ -1,0 +1,8 @@
+namespace Configuration.Generator
+{
+    public enum FamilyAddOnType
+    {
+        Spec,
+        Exp
+    }
+}

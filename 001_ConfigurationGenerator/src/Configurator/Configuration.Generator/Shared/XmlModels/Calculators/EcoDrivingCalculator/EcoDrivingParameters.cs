@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+using Jalterex.WPF.Base;
+
+namespace Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator
+{
+    public class EcoDrivingParameters: Model
+    {
+        [XmlAttribute("DefaultTransmissionType")]
+        public int TransmissionType { get; set; }
+
+        [XmlAttribute("DefaultDrivingMode")]
+        public int DrivingMode { get; set; }
+
+        [XmlAttribute("DefaultDriveType")]
+        public int DriveType { get; set; }
+
+        public VehicleWeightParameter WeightParameter { get; set; }
+
+        public VehiclePowerParameter PowerParameter { get; set; }
+    }
+}

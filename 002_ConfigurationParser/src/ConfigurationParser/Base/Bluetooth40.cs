@@ -1,0 +1,6 @@
+namespace ConfigurationParser.Base
+{
+    public class Bluetooth40 : ViewConfiguration
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+namespace ConfigurationParser.Base
+{
+    public class DropDownList : UiControl
+    {
+    }
+}

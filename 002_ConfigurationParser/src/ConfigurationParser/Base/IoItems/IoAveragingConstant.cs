@@ -1,0 +1,12 @@
+namespace ConfigurationParser.Base.IoItems
+{
+    #region class IoAveragingConstant
+
+    public class IoAveragingConstant : IoHighLevel
+    {
+        public IoAveragingConstant()
+        {
+        }
+    }
+    #endregion
+}

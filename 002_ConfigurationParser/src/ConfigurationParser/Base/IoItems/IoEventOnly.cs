@@ -1,0 +1,12 @@
+namespace ConfigurationParser.Base.IoItems
+{
+    #region class IoEventOnly
+
+    public class IoEventOnly : IoPriority
+    {
+        public IoEventOnly()
+        {
+        }
+    }
+    #endregion
+}

@@ -1,0 +1,6 @@
+namespace ConfigurationParser.Base
+{
+    public class Rs232Rs485 : ViewConfiguration
+    {
+    }
+}

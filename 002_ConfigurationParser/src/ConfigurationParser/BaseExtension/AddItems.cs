@@ -1,0 +1,9 @@
+namespace ConfigurationParser.BaseExtension
+{
+    #region class AddItems
+
+    public class AddItems : RemoveItems
+    {
+    }
+    #endregion
+}

@@ -1,0 +1,9 @@
+namespace ConfigurationParser.BaseExtension
+{
+    #region class ModifyItems
+
+    public class ModifyItems : RemoveItems
+    {
+    }
+    #endregion
+}

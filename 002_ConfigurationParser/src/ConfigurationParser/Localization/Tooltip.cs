@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+namespace ConfigurationParser.Localization
+{
+    public class Tooltip : Text
+    {
+    }
+}

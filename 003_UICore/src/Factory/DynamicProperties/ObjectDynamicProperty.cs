@@ -1,0 +1,4 @@
+namespace UI.Core.Factory.DynamicProperties
+{
+    public class ObjectDynamicProperty : DynamicPropertyBase<object> { }
+}

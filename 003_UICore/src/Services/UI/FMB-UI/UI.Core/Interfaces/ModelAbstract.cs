@@ -1,0 +1,8 @@
+using WPF.Base;
+
+namespace UI.Core.Interfaces
+{
+    public abstract class ModelAbstract : Model
+    {
+    }
+}

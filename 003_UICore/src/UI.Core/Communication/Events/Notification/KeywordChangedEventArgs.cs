@@ -1,0 +1,10 @@
+namespace UI.Core.Communication.Events.Notification
+{
+    public sealed class KeywordChangedEventArgs : KeywordEventArgs
+    {
+
+        public KeywordChangedEventArgs(KeywordInfo info) : base(info)
+        {
+        }
+    }
+}

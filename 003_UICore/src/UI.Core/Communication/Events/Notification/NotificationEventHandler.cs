@@ -1,0 +1,4 @@
+namespace UI.Core.Communication.Events.Notification
+{
+    public delegate void NotificationEventHandler(object sender, NotificationEventArgs e);
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Jalterex.Functional;
+using UI.Core.Communication.Responses.AdvancedResponses;
+
+namespace UI.Core.Communication.ResponseHandlers
+{
+    public interface ILogInListResponseHandler
+    {
+        Result<ICollection<ulong>> HandleResponse(IAdvancedResponse response);
+    }
+}

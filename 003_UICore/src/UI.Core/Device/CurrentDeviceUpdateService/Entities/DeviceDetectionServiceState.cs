@@ -1,0 +1,8 @@
+namespace UI.Core.Device.CurrentDeviceUpdateService.Enums
+{
+    public enum CurrentDeviceUpdateServiceState
+    {
+        Stop = 0,
+        Run = 1,
+    }
+}

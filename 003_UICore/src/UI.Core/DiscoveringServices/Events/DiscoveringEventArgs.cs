@@ -1,0 +1,19 @@
+using System;
+using SerialPortWrapper;
+
+namespace UI.Core.DiscoveringServices.Events
+{
+    public class DiscoveringEventArgs : EventArgs
+    {
+        public ConnectionType ConnectionType { get; private set; }
+        public DiscoveringState DiscoveringState { get; private set; }
+
+        public DiscoveringEventArgs(ConnectionType connectionType, DiscoveringState discoveringState)
+        {
+            ConnectionType = connectionType;
+            DiscoveringState = discoveringState;
+        }
+    }
+
+
+}

@@ -1,0 +1,8 @@
+namespace UI.Core.DiscoveringServices.Events
+{
+    public enum PortState
+    {
+        Arrived,
+        Removed
+    }
+}
