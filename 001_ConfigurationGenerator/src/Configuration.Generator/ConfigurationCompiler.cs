@@ -198,7 +198,7 @@ namespace Configuration.Generator
 
                 foreach (var target in targets)
                 {
-                    ModifyTargetElements(target, modifyElements);
+                    ModifyTargetElements(target, new[] { modifyElement });
                 }
             }
         }

@@ -13,10 +13,10 @@ namespace Configuration.Generator
             System.Collections.Generic.ICollection<XElement> guidElements,
             System.Collections.Generic.ICollection<XElement> addElements);
 
-        (ICollection<XElement> removeItems, ICollection<XElement> addItems) CollectAddRemoveItems(
+        (ICollection<XElement> addItems, ICollection<XElement> removeItems) CollectAddRemoveItems(
             IEnumerable<Software> softwares, string hardwareVersion, int specId);
 
-        (ICollection<XElement> removeItems, ICollection<XElement> addItems) CollectAddRemoveItems(
+        (ICollection<XElement> addItems, ICollection<XElement> removeItems) CollectAddRemoveItems(
             ICollection<HardwareSoftwarePair> hardwareSoftwarePairs, int specId);
 
         public ICollection<Software> FilterValidSoftwares(

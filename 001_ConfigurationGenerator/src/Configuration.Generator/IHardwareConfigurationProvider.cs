@@ -5,6 +5,11 @@ using NLog;
 
 namespace Configuration.Generator
 {
+    public interface IHardwareConfigurationProvider
+    {
+        HardwareVersionTypes GetSerializedHardwareTypes(Stream stream);
+    }
+
     public class HardwareConfigurationProvider : IHardwareConfigurationProvider
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

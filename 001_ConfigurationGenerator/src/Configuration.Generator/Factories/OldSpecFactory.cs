@@ -16,9 +16,9 @@ namespace Configuration.Generator.Factories
                                            throw new ArgumentNullException(nameof(configurationElementFactory));
         }
 
-        public List<Spec> BuildSpecs(System.Collections.Generic.ICollection<XElement> specElements, List<SpecFile> specFiles)
+        public List<Models.Spec> BuildSpecs(System.Collections.Generic.ICollection<XElement> specElements, List<SpecFile> specFiles)
         {
-            var specs = new List<Spec>(specElements.Count);
+            var specs = new List<Models.Spec>(specElements.Count);
             foreach (var specElement in specElements)
             {
                 var id =  _configurationElementFactory.ParseIntStrict(specElement, "Id");
@@ -29,7 +29,7 @@ namespace Configuration.Generator.Factories
                 //Modify
                 var modifyItems = _configurationElementFactory.ParseElementsElements(specElement, "Modify", "Item");
 
-                var spec = new Spec(specElement, addItems, removeItems, modifyItems)
+                var spec = new Models.Spec(specElement, addItems, removeItems, modifyItems)
                 {
                     Id = id
                 };

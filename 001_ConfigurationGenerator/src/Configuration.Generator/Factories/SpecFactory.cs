@@ -18,9 +18,9 @@ namespace Configuration.Generator.Factories
                                            throw new ArgumentNullException(nameof(configurationElementFactory));
         }
 
-        public List<Spec> BuildSpecs(System.Collections.Generic.ICollection<XElement> specElements, List<SpecFile> specFiles)
+        public List<Models.Spec> BuildSpecs(System.Collections.Generic.ICollection<XElement> specElements, List<SpecFile> specFiles)
         {
-            var specs = new List<Spec>(specElements.Count);
+            var specs = new List<Models.Spec>(specElements.Count);
             foreach (var specElement in specElements)
             {
                 var id = _configurationElementFactory.ParseIntStrict(specElement, "Id");
@@ -48,7 +48,7 @@ namespace Configuration.Generator.Factories
                     throw new InvalidConfigurationException($"Unable to find spec id({id}) patch({patchNo})");
                 }
 
-                 var spec = new Spec(specElement, patch.AddItems, patch.RemoveItems, patch.ModifyItems) {Id = id, PatchNo = patchNo};
+                 var spec = new Models.Spec(specElement, patch.AddItems, patch.RemoveItems, patch.ModifyItems) {Id = id, PatchNo = patchNo};
                  specs.Add(spec);
             }
 

@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using Configuration.Generator.Enums;
 using Configuration.Generator.Shared.XmlModels.UiControls;
-using Configuration.Generator.Shared.XmlModels.Visibility;
 using Configuration.Generator.Utilities;
 
 namespace Configuration.Generator.Shared.XmlModels

@@ -8,7 +8,7 @@ using Configuration.Generator.Enums;
 using Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator;
 using Configuration.Generator.Shared.XmlModels.RangeSlider;
 using Configuration.Generator.Shared.XmlModels.UiControls;
-using Jalterex.WPF.Base;
+using WPF.Base;
 
 namespace Configuration.Generator.Shared.XmlModels
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using Configuration.Generator.Spec;
 using Microsoft.Win32;
 using NLog;
-using Jalterex.Functional;
+using Teltonika.Functional;
 
 namespace Configuration.Generator.Shared.Services
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Configuration.Generator.Exceptions;
-using Configuration.Generator.Models;
 using Configuration.Generator.Shared.Services;
 using Configuration.Generator.Shared.XmlModels;
 using NLog;

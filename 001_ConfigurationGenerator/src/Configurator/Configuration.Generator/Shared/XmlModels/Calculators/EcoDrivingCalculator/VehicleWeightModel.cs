@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-using Jalterex.WPF.Base;
+using WPF.Base;
 
 namespace Configuration.Generator.Shared.XmlModels.Calculators.EcoDrivingCalculator
 {

@@ -1,0 +1,9 @@
+using System.Xml.Linq;
+
+namespace Configuration.Generator.Validation
+{
+    public interface IConfigurationValidation
+    {
+        void ValidateRegexByParameterType(XDocument baseDocCopy);
+    }
+}
