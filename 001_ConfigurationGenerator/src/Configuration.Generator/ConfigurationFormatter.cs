@@ -38,7 +38,7 @@ namespace Configuration.Generator
         public Dictionary<string, List<XElement>> ParseDescendantNodes(
             XElement rootElement, params string[] requiredAttributes)
         {
-            var descendantNodes = new Dictionary<string, List<XElement>>();
+            var descendantNodes = requiredAttributes.ToDictionary(attribute => attribute, attribute => new List<XElement>());
 
             foreach (var descendant in rootElement.Descendants())
             {

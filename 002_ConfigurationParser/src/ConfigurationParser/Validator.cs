@@ -106,7 +106,7 @@ namespace ConfigurationParser
             catch (Exception e)
             {
                 _reportWriter.WriteFileName(filePath);
-                _reportWriter.WriteError(0, e.Message, e.InnerException?.Message, new List<int>());
+                _reportWriter.WriteError(0, e.Message, e.InnerException?.Message ?? string.Empty, new List<int>());
             }
         }
 
