@@ -38,11 +38,11 @@ namespace WPF.Base
 
     public abstract class ViewModel : Model
     {
-        protected virtual void OnChangedInit()
+        public virtual void OnChangedInit()
         {
         }
 
-        protected virtual void OnChangeCleanup()
+        public virtual void OnChangeCleanup()
         {
         }
     }

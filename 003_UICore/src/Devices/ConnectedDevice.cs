@@ -10,7 +10,7 @@ using UI.Core.Helpers;
 
 using SerialPortWrapper;
 
-using Jalterex.Functional;
+using Teltonika.Functional;
 
 namespace UI.Core.Device
 {

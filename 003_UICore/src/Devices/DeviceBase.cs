@@ -10,6 +10,7 @@ using UI.Core.Helpers;
 using SerialPortWrapper;
 
 using WPF.Base;
+using FwHwFeatures = Configuration.Generator.FwHwFeatures;
 
 namespace UI.Core.Device
 {

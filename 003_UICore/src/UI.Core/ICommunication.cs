@@ -6,10 +6,10 @@ using Teltonika.Firmware;
 using Teltonika.Functional;
 using Configuration.Generator.Shared.XmlModels;
 using UI.Core.Communication;
-using UI.Core.Communication.Commands.TransparentCommands;
 using UI.Core.Communication.Models;
 using UI.Core.Helpers.Enums;
 using SerialPortWrapper;
+using AdvancedCommand = UI.Core.Helpers.Enums.AdvancedCommand;
 
 namespace UI.Core
 {

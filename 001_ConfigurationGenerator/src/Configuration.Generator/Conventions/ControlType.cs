@@ -2,17 +2,18 @@ namespace Configuration.Generator.Conventions
 {
     /// <summary>
     /// Kind of control made for a configuration element; Auto (not set) lets the generator detect it.
+    /// Names that differ only in spelling are one kind.
     /// </summary>
     public enum ControlType
     {
         Auto = 0,
         AutoScan,
-        AutoScanControl,
+        AutoScanControl = AutoScan,
         BitMask,
         ButtonModel,
         CalculatorModel,
         ComboBox,
-        Combobox,
+        Combobox = ComboBox,
         CustomIo,
         Double,
         DynamicTable,
@@ -21,12 +22,12 @@ namespace Configuration.Generator.Conventions
         GroupBox,
         Integer,
         IoDependency,
-        LLS,
         Label,
         List,
         ListMaskedSwitch,
         ListSwitch,
         Lls,
+        LLS = Lls,
         Long,
         LongUpDown,
         Mac,

@@ -39,6 +39,7 @@ using WPF.Base;
 using FileInfo = System.IO.FileInfo;
 using Task = System.Threading.Tasks.Task;
 using AdvancedCommand = UI.Core.Helpers.Enums.AdvancedCommand;
+using AdvancedResponses = UI.Core.Communication.Responses.AdvancedResponses;
 using CommandId = UI.Core.Helpers.Enums.AdvancedCommand.CommandId;
 using Messenger = UI.Core.EventMessenger.Messenger;
 using ConfigurationPortation = FMB.Portation.ConfigurationPortation;
@@ -94,7 +95,7 @@ namespace UI.Core
       {
         switch (type)
         {
-          case ConnectionType.Serial:
+          case ConnectionType.SerialPort:
             _serialPortManager.UpdateProtocolVersion(device.ProtocolVersion);
             _serialPortManager.UpdateStatusProtocolFeatures(device.StatusProtocolFeatures);
             return _serialPortManager;
@@ -664,8 +665,8 @@ namespace UI.Core
                                   confirmMessage,
                                   confirmHeader,
                                   null,
-                                  yesAction: (s) => { confirmUpdateTaskCompletionSource.SetResult(Result.Ok()); },
-                                  noAction: () => { confirmUpdateTaskCompletionSource.SetResult(Result.Fail("Failed")); }));
+                                  yesCallback: (s) => { confirmUpdateTaskCompletionSource.SetResult(Result.Ok()); },
+                                  noCallback: () => { confirmUpdateTaskCompletionSource.SetResult(Result.Fail("Failed")); }));
 
         if ((await confirmUpdateTaskCompletionSource.Task).IsFailure)
         {
@@ -1110,7 +1111,7 @@ namespace UI.Core
           FileStore.Instance.Save(fileToSavePath, downloadItem.FileBytes);
 
           await ConnectionManager(true)
-                .OnSuccess(x => x.SendDownloadCompletedAck(breakFileTransfer: true,
+                .OnSuccess(x => x.SendDownloadCompletedAck(isSuccess: true,
                                                            LinkCancellationToken(cancellationToken).Token))
                 .ConfigureAwait(false);
 
@@ -1295,7 +1296,7 @@ namespace UI.Core
           FileStore.Instance.Save(Path.Combine(fileSavePath, Path.GetFileName(certFilePath)), downloadItem.FileBytes);
 
           await ConnectionManager(true)
-                .OnSuccess(x => x.SendDownloadCompletedAck(breakFileTransfer: true,
+                .OnSuccess(x => x.SendDownloadCompletedAck(isSuccess: true,
                                                            cancellationToken))
                 .ConfigureAwait(false);
 
@@ -1352,7 +1353,7 @@ namespace UI.Core
         FileStore.Instance.Save(fileToSavePath, downloadItem.FileBytes);
 
         await ConnectionManager(true)
-          .OnSuccess(x => x.SendDownloadCompletedAck(breakFileTransfer: true, cancellationToken))
+          .OnSuccess(x => x.SendDownloadCompletedAck(isSuccess: true, cancellationToken))
           .ConfigureAwait(false);
 
         Log.Info($"File '{fileInDevicePath}' was successfully downloaded.");

@@ -9,7 +9,7 @@ namespace UI.Core.Factory.DynamicProperties
 {
     public class BooleanDynamicProperty : DynamicPropertyBase<bool> {}
     
-    public abstract class DynamicPropertyBase<T> : DynamicPropertyBase, IEquatable<DynamicPropertyBase<T>>
+    public abstract class DynamicPropertyBase<T> : DynamicPropertyBase
     {
         private T _value;
         private T _defaultValue;
@@ -102,7 +102,7 @@ namespace UI.Core.Factory.DynamicProperties
             }
         }
 
-        public override bool WasModified => !Value.Equals(OldValue);
+        public override bool WasModified => !Equals(Value, OldValue);
 
         public override void ResetToDefault()
         {

@@ -1,4 +1,4 @@
-using UI.Core.Helpers.Enums;
+using AdvancedCommand = UI.Core.Helpers.Enums.AdvancedCommand;
 
 namespace UI.Core.Communication.Models
 {

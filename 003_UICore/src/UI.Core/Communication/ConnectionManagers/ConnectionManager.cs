@@ -144,7 +144,7 @@ namespace UI.Core.Communication.ConnectionManagers
 					Log.Error("Invalid uart boot mode status response received " + result.Value.Text);
 					return Result.Fail<UartBootModeStatusType>("Invalid uart boot mode status response received " + result.Value.Text);
 				}
-				if (!Enum.TryParse(typeof(UartBootModeStatusType), result.Value.Text.Substring(command.ResponseBase.Length, command.ValueLength), out object res))
+				if (!Enum.TryParse(result.Value.Text.Substring(command.ResponseBase.Length, command.ValueLength), out UartBootModeStatusType res))
 				{
 					Log.Error("Invalid uart boot mode status response received " + result.Value.Text);
 					return Result.Fail<UartBootModeStatusType>("Invalid uart boot mode status response received " + result.Value.Text);
@@ -178,7 +178,7 @@ namespace UI.Core.Communication.ConnectionManagers
 					.WriteAsync(EnableLogCommand.Default, cancellationToken)
 					.ConfigureAwait(false);
 
-				if (deviceInfo.Value.FwHwFeatures.HasFeature(FwHwFeatures.BlueNrgSupport))
+				if (deviceInfo.Value.FwHwFeatures.HasFeature((int)FwHwFeatures.BlueNrgSupported))
 				{
 					var blueNrgInfo = await Link
 						.WriteAsync(AssetInfoCommand.Default, cancellationToken)
@@ -607,7 +607,7 @@ namespace UI.Core.Communication.ConnectionManagers
 				long totalRecordCount = 0;
 
 				var recordsCountResult = await _commandFactory
-					.CreateCommand(CommandId.GetRecordsCount, timeoutOverride)
+					.CreateCommand(CommandId.GetTotalRecordsCount, timeoutOverride)
 					.ToTaskResult("Invalid command")
 					.OnSuccess(command => Link
 						.WriteAsync(command, token)
@@ -692,7 +692,7 @@ namespace UI.Core.Communication.ConnectionManagers
 					if (CanDeleteRecords)
 					{
 						var deleteResult = await _commandFactory
-							.CreateCommand(CommandId.DeleteRecords, timeoutOverride)
+							.CreateCommand(CommandId.RemoveReadRecords, timeoutOverride)
 							.ToTaskResult("Invalid command")
 							.OnSuccess(command => Link
 								.WriteAsync(command, token)
@@ -914,7 +914,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 		public async Task<Result> UnlockSimCard(string lockCode, CancellationToken cancellationToken)
 		{
-			var lockCodeBytes = Converters.StringToByteArray(lockCode);
+			var lockCodeBytes = Helpers.Converters.StringToByteArray(lockCode);
 			if (lockCodeBytes == null)
 			{
 				Log.Error("Unable to convert lockCode to byte array");
@@ -1062,7 +1062,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			await _semaphore.WaitAsync().ConfigureAwait(false);
 			try
 			{
-				var command = _commandFactory.CreateCommand(CommandId.BluetoothGetNearbyDevices, SerialPortReadRecordsTimeout)
+				var command = _commandFactory.CreateCommand(CommandId.ScanBtBleDevices, SerialPortReadRecordsTimeout)
 					.ToResult("Invalid command");
 
 				var additionalResponsesCount = await Link
@@ -1103,7 +1103,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			await _semaphore.WaitAsync().ConfigureAwait(false);
 			try
 			{
-				var command = _commandFactory.CreateCommand(CommandId.BluetoothGetServices, address, SerialPortReadRecordsTimeout)
+				var command = _commandFactory.CreateCommand(CommandId.ConnectToBtBleDevice, address, SerialPortReadRecordsTimeout)
 					.ToResult("Invalid command");
 
 				var additionalResponsesCount = await Link
@@ -1175,7 +1175,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			try
 			{
 				var result = await _commandFactory
-					.CreateCommand(CommandId.StartCapureAcc, new byte[] { (byte)accCaptureTime }).ToTaskResult("Invalid command")
+					.CreateCommand(CommandId.StartReadAcc, new byte[] { (byte)accCaptureTime }).ToTaskResult("Invalid command")
 					.OnSuccess(command => Link.WriteAsync(command, cancellationToken)
 					.OnSuccess(() => AdvancedReadInternal(command, cancellationToken)))
 					.ConfigureAwait(false);
@@ -1190,7 +1190,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 		public Task<Result> StopCaptureAcc(CancellationToken cancellationToken)
 		{
-			return ExecuteAdvancedCommand(CommandId.StopCaptureAcc, cancellationToken);
+			return ExecuteAdvancedCommand(CommandId.StopReadAcc, cancellationToken);
 		}
 
 		public async Task<Result<List<AccResult>>> UploadAccData(string imei, string logDir, CancellationToken cancellationToken)
@@ -1198,7 +1198,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			await _semaphore.WaitAsync().ConfigureAwait(false);
 			try
 			{
-				var command = _commandFactory.CreateCommand(CommandId.GetCapturedAccData)
+				var command = _commandFactory.CreateCommand(CommandId.GetAccResult)
 					.ToResult("Invalid command");
 
 				var additionalResponsesCount = await Link
@@ -1234,12 +1234,12 @@ namespace UI.Core.Communication.ConnectionManagers
 
 		public Task<Result> ToggleOnDout(int id, CancellationToken cancellationToken)
 		{
-			return ExecuteAdvancedCommand(CommandId.Dout, new byte[] { (byte)id, 1 }, cancellationToken);
+			return ExecuteAdvancedCommand(CommandId.ToggleDout, new byte[] { (byte)id, 1 }, cancellationToken);
 		}
 
 		public Task<Result> ToggleOffDout(int id, CancellationToken cancellationToken)
 		{
-			return ExecuteAdvancedCommand(CommandId.Dout, new byte[] { (byte)id, 0 }, cancellationToken);
+			return ExecuteAdvancedCommand(CommandId.ToggleDout, new byte[] { (byte)id, 0 }, cancellationToken);
 		}
 
 		public async Task<Result<FileDumpStructure>> GetDumpFilesStructure(CancellationToken cancellationToken)
@@ -1254,7 +1254,7 @@ namespace UI.Core.Communication.ConnectionManagers
 						FileManagementParameterValue<byte>.Create(1)));
 
 				var command = _commandFactory
-					.CreateCommand(CommandId.FileManagement, commandParameters.ToBytes())
+					.CreateCommand(CommandId.FileManagementRequest, commandParameters.ToBytes())
 					.ToResult("Invalid command");
 
 				var additionalResponsesResult = await GetAdditionalResponses(command.Value, ResponseId.Ack, cancellationToken).ConfigureAwait(false);
@@ -1289,7 +1289,7 @@ namespace UI.Core.Communication.ConnectionManagers
 					FileManagement commandParameters = await CertificatesUtils.GenerateDownloadRequestParameters(certificateFileType).ConfigureAwait(false);
 
 					var downloadCommand = _commandFactory
-					.CreateCommand(CommandId.FileManagement, commandParameters.ToBytes())
+					.CreateCommand(CommandId.FileManagementRequest, commandParameters.ToBytes())
 					.ToResult("Invalid command");
 
 					if (downloadCommand.IsFailure)
@@ -1336,7 +1336,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				var commandParametersInfoValue = commandParametersInfo.Value;
 				var uploadNotificationCommand = _commandFactory
-					.CreateCommand(CommandId.FileManagement, commandParametersInfoValue.CommandParameters.ToBytes())
+					.CreateCommand(CommandId.FileManagementRequest, commandParametersInfoValue.CommandParameters.ToBytes())
 					.ToResult("Invalid command");
 
 				Log.Info("Parsing device ACK to certificate file uploading");
@@ -1374,7 +1374,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				var commandParametersInfoValue = commandParametersInfo.Value;
 				var uploadNotificationCommand = _commandFactory
-					.CreateCommand(CommandId.FileManagement, commandParametersInfoValue.CommandParameters.ToBytes())
+					.CreateCommand(CommandId.FileManagementRequest, commandParametersInfoValue.CommandParameters.ToBytes())
 					.ToResult("Invalid command");
 
 				Log.Info("Parsing device ACK to file uploading");
@@ -1409,7 +1409,7 @@ namespace UI.Core.Communication.ConnectionManagers
 							FileManagementRequestParameter.RequestingPath, FileManagementParameterValue<string>.Create(filePath)));
 
 				var requestFileInfoCommand = _commandFactory
-					.CreateCommand(CommandId.FileManagement, commandParameters.ToBytes())
+					.CreateCommand(CommandId.FileManagementRequest, commandParameters.ToBytes())
 					.ToResult("Invalid command");
 
 				Log.Info("Parsing device ACK to file uploading");
@@ -1658,7 +1658,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			try
 			{
 				var command = _commandFactory
-					.CreateCommand(CommandId.FileManagement, fileManagement.ToBytes(), 240000)
+					.CreateCommand(CommandId.FileManagementRequest, fileManagement.ToBytes(), 240000)
 					.ToResult("Invalid command");
 
 				if (command.IsFailure)
@@ -1734,7 +1734,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			try
 			{
 				return await _commandFactory
-				.CreateCommand(CommandId.CaptureDumpCompletedAck, new byte[] { isSuccess ? (byte)0 : (byte)3 })
+				.CreateCommand(CommandId.FileFolderDataAckNack, new byte[] { isSuccess ? (byte)0 : (byte)3 })
 				.ToTaskResult("Invalid command")
 				.OnSuccess(command => Link.WriteAsync(command, cancellationToken)).ConfigureAwait(false);
 			}
@@ -1755,7 +1755,7 @@ namespace UI.Core.Communication.ConnectionManagers
 						FileManagementRequestParameter.RequestingPath, FileManagementParameterValue<string>.Create(path)));
 
 				var executeActionResult = _commandFactory
-					.CreateCommand(CommandId.FileManagement, commandParameters.ToBytes())
+					.CreateCommand(CommandId.FileManagementRequest, commandParameters.ToBytes())
 					.ToResult("InvalidCommand");
 
 				Log.Info("Parsing ACK to delete request");
@@ -1789,7 +1789,7 @@ namespace UI.Core.Communication.ConnectionManagers
 				Buffer.BlockCopy(EndianBitConverter.GetBytes(missingChunk), 0, payload, 1, 4);
 
 				return await _commandFactory
-				.CreateCommand(CommandId.CaptureDumpCompletedAck, payload, SerialPortReadRecordsTimeout)
+				.CreateCommand(CommandId.FileFolderDataAckNack, payload, SerialPortReadRecordsTimeout)
 				.ToTaskResult("Invalid command")
 				.OnSuccess(command =>
 					Link.WriteAsync(command, cancellationToken)

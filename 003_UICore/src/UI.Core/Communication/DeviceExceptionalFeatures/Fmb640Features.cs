@@ -33,8 +33,8 @@ namespace UI.Core.Communication.DeviceExceptionalFeatures
         {
             return new Dictionary<LinkType, int>
             {
-                { LinkType.Bluetooth, 20000 },
-                { LinkType.Usb, 30000 }
+                { LinkType.BlueTooth, 20000 },
+                { LinkType.SerialPort, 30000 }
             };
         }
 
@@ -42,8 +42,8 @@ namespace UI.Core.Communication.DeviceExceptionalFeatures
         {
             return new Dictionary<LinkType, int>
             {
-                { LinkType.Bluetooth, 30000 },
-                { LinkType.Usb, 45000 }
+                { LinkType.BlueTooth, 30000 },
+                { LinkType.SerialPort, 45000 }
             };
         }
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Jalterex.Functional;
+using Teltonika.Functional;
 using UI.Core.Communication;
 using UI.Core.Communication.Models.FileManagement;
 using UI.Core.Communication.Responses.AdvancedResponses;

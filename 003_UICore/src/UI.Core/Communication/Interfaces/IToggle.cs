@@ -1,6 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Jalterex.Functional;
+using Teltonika.Functional;
 
 namespace UI.Core
 {

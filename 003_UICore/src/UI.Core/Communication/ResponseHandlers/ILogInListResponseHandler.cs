@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Jalterex.Functional;
+using Teltonika.Functional;
 using UI.Core.Communication.Responses.AdvancedResponses;
 
 namespace UI.Core.Communication.ResponseHandlers

@@ -18,7 +18,7 @@ namespace UI.Core.Factory.Controls
     public class FileTransferControl : ControlBase, ILocalizable
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
-        private readonly ICommunication _commandExecutor;
+        private readonly CommandExecutor _commandExecutor;
         private readonly CurrentDevice _currentDevice = ResourceLocator.GetInstance<CurrentDevice>();
         private readonly string _extension;
         private readonly string _fileInDevicePath;
@@ -76,13 +76,13 @@ namespace UI.Core.Factory.Controls
         {
             if (_currentDevice.ConfigurationType == ConfigurationType.Offline)
             {
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(key: "connect_for_upload", fallbackMessage: "Connect to device in order to perform file upload"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(localizationId: "connect_for_upload", defaultMessage: "Connect to device in order to perform file upload"));
                 return;
             }
 
             if (!_currentDevice.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.FileUploadByPathSupported))
             {
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(key: "firmware_not_support_upload", fallbackMessage: "Firmware does not support file upload"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(localizationId: "firmware_not_support_upload", defaultMessage: "Firmware does not support file upload"));
                 return;
             }
 
@@ -98,7 +98,7 @@ namespace UI.Core.Factory.Controls
             }
 
             var operationResult = await _commandExecutor.UploadFileToDevice(
-                    filePath: openFileDialog.FileName,
+                    fileToUploadPath: openFileDialog.FileName,
                     fileInDevicePath: _fileInDevicePath,
                     cancellationToken: cancellationToken);
 
@@ -110,7 +110,7 @@ namespace UI.Core.Factory.Controls
             else
             {
                 Log.Info("Finished uploading file");
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Success(key: "file_uploaded", fallbackMessage: "File was successfully uploaded to the device"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Success(localizationId: "file_uploaded", defaultMessage: "File was successfully uploaded to the device"));
                 await OnGetFileInfo(cancellationToken);
             }
         }
@@ -119,13 +119,13 @@ namespace UI.Core.Factory.Controls
         {
             if (_currentDevice.ConfigurationType == ConfigurationType.Offline)
             {
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(key: "connect_for_download", fallbackMessage: "Connect to device in order to perform file download"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(localizationId: "connect_for_download", defaultMessage: "Connect to device in order to perform file download"));
                 return;
             }
 
             if (!_currentDevice.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.FileUploadByPathSupported))
             {
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(key: "firmware_not_support_download", fallbackMessage: "Firmware does not support file download"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(localizationId: "firmware_not_support_download", defaultMessage: "Firmware does not support file download"));
                 return;
             }
 
@@ -143,7 +143,7 @@ namespace UI.Core.Factory.Controls
             }
 
             var downloadResult = await _commandExecutor.DownloadFileFromDevice(
-                filePath: dialog.FileName,
+                fileToSavePath: dialog.FileName,
                 fileInDevicePath: _fileInDevicePath,
                 cancellationToken: cancellationToken);
 
@@ -155,7 +155,7 @@ namespace UI.Core.Factory.Controls
             else
             {
                 Log.Info("Finished downloading file");
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Success(key: "file_downloaded", fallbackMessage: "File was successfully downloaded"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Success(localizationId: "file_downloaded", defaultMessage: "File was successfully downloaded"));
             }
         }
 
@@ -175,7 +175,7 @@ namespace UI.Core.Factory.Controls
 
             Log.Info($"Will be requesting file info of file: {_fileInDevicePath}");
             var infoResult = await _commandExecutor.RequestFileInfo(
-                path: _fileInDevicePath,
+                fileInDevicePath: _fileInDevicePath,
                 cancellationToken: cancellationToken);
 
             if (infoResult.IsFailure)
@@ -193,13 +193,13 @@ namespace UI.Core.Factory.Controls
         {
             if (_currentDevice.ConfigurationType == ConfigurationType.Offline)
             {
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(key: "connect_for_delete", fallbackMessage: "Connect to device in order to delete a file"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(localizationId: "connect_for_delete", defaultMessage: "Connect to device in order to delete a file"));
                 return;
             }
 
             if (!_currentDevice.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.FileUploadByPathSupported))
             {
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(key: "firmware_not_support_delete", fallbackMessage: "Firmware does not support deleting a file"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Failure(localizationId: "firmware_not_support_delete", defaultMessage: "Firmware does not support deleting a file"));
                 return;
             }
 
@@ -216,7 +216,7 @@ namespace UI.Core.Factory.Controls
             else
             {
                 Log.Info($"Finished deleting file");
-                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Success(key: "file_deleted", fallbackMessage: "File was successfully deleted"));
+                UI.Core.EventMessenger.Messenger.Instance.Send(Core.Communication.Events.Notification.MessageNotificationEventArgs.Success(localizationId: "file_deleted", defaultMessage: "File was successfully deleted"));
                 await OnGetFileInfo(cancellationToken);
             }
         }

@@ -9,7 +9,7 @@ namespace UI.Core.Factory
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
 
-        public (string messageBody, string createMessage) Create(string messageLocalizationKey,
+        public (string actionMessage, string errorMessage) Create(string messageLocalizationKey,
             string rulePropertyLocalizationKey)
         {
             try

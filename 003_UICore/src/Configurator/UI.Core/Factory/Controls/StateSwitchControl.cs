@@ -10,6 +10,7 @@ using Configuration.Generator.Shared.XmlModels;
 using UI.Core.Factory.DynamicProperties;
 using UI.Core.Helpers.Types;
 using UI.Core.Localization;
+using TypeConverter = UI.Core.Helpers.Types.TypeConverter;
 
 #nullable disable warnings
 namespace UI.Core.Factory.Controls

@@ -81,7 +81,7 @@ namespace UI.Core.Factory.Controls
                 return;
             }
 
-            byte[] bytes = Converters.StringToByteArray(mask);
+            byte[] bytes = Helpers.Converters.StringToByteArray(mask);
 
             if (BitConverter.IsLittleEndian)
             {

@@ -13,7 +13,7 @@ namespace UI.Core.Factory.Controls
 
         public TableLabelControl(UiControl uiControl)
         {
-            Label = Jalterex.Wpf.Localization.LanguageDictionary.Current.Translate("label." + uiControl.Label, null, uiControl.Label);
+            Label = Teltonika.Wpf.Localization.LanguageDictionary.Current.Translate("label." + uiControl.Label, null, uiControl.Label);
         }
 
         public override ControlType ControlType => ControlType.TableLabel;

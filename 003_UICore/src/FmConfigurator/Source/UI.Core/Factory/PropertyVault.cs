@@ -12,8 +12,6 @@ using System.Windows.Data;
 using NLog;
 using UI.Core.EventMessenger;
 using UI.Core.Factory.DynamicProperties;
-using Binding = UI.Core.Extensions.Binding;
-using StringExtension = UI.Core.Extensions.StringExtension;
 using Teltonika.Functional;
 
 namespace UI.Core.Factory
@@ -389,7 +387,7 @@ namespace UI.Core.Factory
             return doubleDynamicProperty;
         }
 
-        public DynamicPropertyBase GenerateProperty(UiControl uiControl, string parameterGroupName)
+        public DynamicPropertyBase GenerateProperty(UiControl uiControl, string parameterGroupName = "")
         {
             var property = DynamicProperties[uiControl.ParameterId] as DynamicPropertyBase;
 
@@ -462,7 +460,7 @@ namespace UI.Core.Factory
             }
         }
 
-        public DynamicPropertyBase GenerateProperty(int parameterId, UiControl uiControl, object defaultValue, string groupName)
+        public DynamicPropertyBase GenerateProperty(int parameterId, UiControl uiControl, object defaultValue, string groupName = "")
         {
             uiControl.ParameterId = parameterId;
            var newProperty = GenerateProperty(uiControl, groupName);
@@ -506,9 +504,9 @@ namespace UI.Core.Factory
 
         public Result UpdateVault(Dictionary<int, object> propertyValues)
         {
-            foreach (var (key, value) in propertyValues)
+            foreach (var pair in propertyValues)
             {
-                (DynamicProperties[key] as DynamicPropertyBase)?.CommitValue(value);
+                (DynamicProperties[pair.Key] as DynamicPropertyBase)?.CommitValue(pair.Value);
             }
 
             _loadedFromDevice = true;

@@ -8,7 +8,7 @@ using Teltonika.Functional;
 using UI.Core.Conventions;
 using UI.Core.Helpers.Extensions;
 
-using static UI.Core.Helpers.Enums.AdvancedCommand;
+using UI.Core.Helpers.Enums.AdvancedCommand;
 
 namespace UI.Core.Communication.Commands.AdvancedCommands
 {

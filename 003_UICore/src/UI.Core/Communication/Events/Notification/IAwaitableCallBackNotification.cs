@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using Jalterex.Functional;
+using Teltonika.Functional;
 using UI.Core.Helpers.Enums;
 
 namespace UI.Core.Communication.Events.Notification

@@ -44,6 +44,9 @@ namespace UI.Core.Helpers.Enums.AdvancedCommand
         GetIccidBindStatus = 0x0056,
         BindIccid = 0x0058,
         UnlockIccid = 0x005A,
-        GetSingleParameterData = 0x0038
+        GetSingleParameterData = 0x0038,
+        ConnectToBtOrBle = 0x003A,
+        PairWithBtBleDevice = 0x003C,
+        ConnectToBtBleDeviceWithoutPairing = 0x003E
     }
 }

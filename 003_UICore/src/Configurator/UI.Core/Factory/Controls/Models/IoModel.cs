@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
-using Configuration.Generator.Shared.Functional;
-using Jalterex.Functional;
 using UI.Core.EventMessenger;
 using UI.Core.Interfaces;
 

@@ -6,8 +6,8 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using FMB.Portation;
-using Jalterex.Functional;
-using Jalterex.Wpf.Localization;
+using Teltonika.Functional;
+using Teltonika.Wpf.Localization;
 using UI.Core.Device;
 using UI.Core.Helpers.Extensions;
 

@@ -9,7 +9,6 @@ using NLog;
 using SerialPortWrapper;
 using UI.Core.DiscoveringServices.Events;
 using UI.Core.EventMessenger;
-using UI.Core.Serial.IO;
 
 namespace UI.Core.DiscoveringServices.Serial
 {

@@ -1,0 +1,7 @@
+namespace UI.Core.MvvmBuilder.Interfaces
+{
+    public interface IParameter
+    {
+        object Value { get; set; }
+    }
+}

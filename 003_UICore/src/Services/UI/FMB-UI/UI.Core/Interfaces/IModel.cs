@@ -1,0 +1,6 @@
+namespace UI.Core.Interfaces
+{
+    public interface IModel
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace UI.Core.Localization
+{
+    public enum ContentType
+    {
+        Label,
+        Tooltip
+    }
+}

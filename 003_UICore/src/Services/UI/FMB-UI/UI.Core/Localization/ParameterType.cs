@@ -1,0 +1,10 @@
+namespace UI.Core.Localization
+{
+    public enum ParameterType
+    {
+        Parameter,
+        Control,
+        Collection,
+        Other
+    }
+}

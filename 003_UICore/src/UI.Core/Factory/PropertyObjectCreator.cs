@@ -1,0 +1,48 @@
+using Configuration.Generator.Shared.XmlModels;
+using UI.Core.Factory.DynamicProperties;
+
+namespace UI.Core.Factory
+{
+    /// <summary>
+    /// Makes the typed property of a parameter from its description: default value, increment, limits and font size.
+    /// </summary>
+    public static class PropertyObjectCreator
+    {
+        public static ObjectDynamicProperty CreateObjectDynamicProperty(UiControl uiControl)
+        {
+            var property = new ObjectDynamicProperty { Id = uiControl.ParameterId };
+            property.ResetToDefault(uiControl.Default);
+            return property;
+        }
+
+        public static StringDynamicProperty CreateteStringDynamicProperty(UiControl uiControl) =>
+            new StringDynamicProperty(uiControl.Default, uiControl.TextMinLength, uiControl.TextMaxLength) { Id = uiControl.ParameterId };
+
+        public static ByteDynamicProperty CreateteByteDynamicProperty(UiControl uiControl) =>
+            new ByteDynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static Int16DynamicProperty CreateteInt16DynamicProperty(UiControl uiControl) =>
+            new Int16DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static UInt16DynamicProperty CreateteUInt16DynamicProperty(UiControl uiControl) =>
+            new UInt16DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static Int32DynamicProperty CreateteInt32DynamicProperty(UiControl uiControl) =>
+            new Int32DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static UInt32DynamicProperty CreateteUInt32DynamicProperty(UiControl uiControl) =>
+            new UInt32DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static Int64DynamicProperty CreateteInt64DynamicProperty(UiControl uiControl) =>
+            new Int64DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static UInt64DynamicProperty CreateteUInt64DynamicProperty(UiControl uiControl) =>
+            new UInt64DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static FloatDynamicProperty CreateteFloatDynamicProperty(UiControl uiControl) =>
+            new FloatDynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+
+        public static DoubleDynamicProperty CreateteDoubleynamicProperty(UiControl uiControl) =>
+            new DoubleDynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+    }
+}

@@ -1,0 +1,9 @@
+namespace UI.Core.Helpers.Enums.RangeSlider
+{
+    public enum SliderNumber
+    {
+        First,
+        Second,
+        Third
+    }
+}

@@ -1,0 +1,9 @@
+namespace UI.Core.ValidationRules
+{
+    public class NumbersValidationRule : CharactersValidationRule
+    {
+        public NumbersValidationRule() : base("Value", "0-9")
+        {
+        }
+    }
+}

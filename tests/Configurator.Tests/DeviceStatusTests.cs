@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using SerialPortWrapper;
+using UI.Core.Communication.Responses.AdvancedResponses;
+using UI.Core.Conventions;
+using Xunit;
+
+namespace Configurator.Tests
+{
+    public class DeviceStatusTests : DeviceTest
+    {
+        [Fact]
+        public async Task ReadsTheStatusGroupsAndASingleParameter()
+        {
+            await ConnectAsync();
+
+            var internalStatus = await Executor.OnGetInternalStatus(None);
+            var io = await Executor.OnGetIoStatus(None);
+            var obd = await Executor.OnGetObdStatus(None);
+            var lvcan = await Executor.OnGetLvcanStatus(None);
+            var extended = await Executor.OnGetExtendedStatusGroup(ExtendedStatusDataGroups.GsmInfo | ExtendedStatusDataGroups.BaseIo, None);
+
+            Assert.Equal("24602", Status(internalStatus.Value, 3));
+            Assert.Equal("12850", Status(io.Value, 66));
+            Assert.Equal("850", Status(obd.Value, 36));
+            Assert.Equal("123456", Status(lvcan.Value, 87));
+            Assert.Equal("24602", Status(extended.Value, 0x0201));
+            Assert.Equal("12850", Status(extended.Value, 66));
+            Assert.Equal(StatusProtocolFeatures.ResetSpecId | StatusProtocolFeatures.Tst100LockFunctionality, Device.StatusProtocolFeatures & (StatusProtocolFeatures.ResetSpecId | StatusProtocolFeatures.Tst100LockFunctionality));
+        }
+
+        internal static string Status(IEnumerable<ResponseValue> values, uint id)
+        {
+            return ((StatusData)values.Single(x => (uint)x.Key == id).Value).ConvertedValue;
+        }
+    }
+
+    public class DeviceCorruptedFrameTests : DeviceTest
+    {
+        public DeviceCorruptedFrameTests() : base(startStandIn: false)
+        {
+        }
+
+        // Here the test answers in the device's place: the login, then an acknowledgement whose CRC is wrong.
+        [Fact]
+        public async Task RefusesAFrameWithABadCrc()
+        {
+            using (var device = new FileStream(DevicePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1))
+            {
+                var answering = Task.Run(() =>
+                {
+                    Read(device);
+                    Write(device, Encoding.ASCII.GetBytes("<CFG_CONNECT>\r"));
+                    byte[] request = Read(device);
+                    Write(device, request.Take(8).Concat(new byte[] { 0x00, 0x01, 0x00, 0x04, 0, 0, 0, 1, 0xBA, 0xD0 }).ToArray());
+                });
+                Device.Port = Port;
+                Device.ConnectionType = ConnectionType.SerialPort;
+                Device.ProtocolVersion = new Version(0, 0);
+                Device.Initialized = true;
+
+                var connect = await Executor.OnConnectAsyncCommand(None);
+                var status = await Executor.OnGetInternalStatus(None);
+
+                Assert.True(answering.Wait(10000));
+                Assert.True(connect.IsSuccess, connect.Error);
+                Assert.Equal("CRC", status.Error);
+            }
+        }
+
+        private static byte[] Read(Stream device)
+        {
+            var buffer = new byte[256];
+            return buffer.Take(device.Read(buffer, 0, buffer.Length)).ToArray();
+        }
+
+        private static void Write(Stream device, byte[] bytes)
+        {
+            device.Write(bytes, 0, bytes.Length);
+            device.Flush();
+        }
+    }
+}
