@@ -20,11 +20,18 @@ using Configuration.Generator.Spec;
 using Configuration.Generator.Validation;
 using SerialPortWrapper;
 using UI.Core;
+using UI.Core.AssignableSensors;
+using UI.Core.Communication.ResponseHandlers;
+using UI.Core.Communication.ResponseParsers;
+using UI.Core.Communication.ResponseValidators;
+using UI.Core.Controls.Dependencies;
 using UI.Core.Device;
+using UI.Core.Factory;
+using UI.Core.Services;
 
 namespace Example
 {
-    internal static class Program
+    public static class Program
     {
         private static int Main(string[] args)
         {
@@ -34,7 +41,24 @@ namespace Example
                 return 2;
             }
 
+            RegisterServices();
             return Run(args[0], args[1], args.Skip(2).Select(x => x.Split(new[] { '=' }, 2)).ToList()).GetAwaiter().GetResult();
+        }
+
+        // What ResourceLocator hands out: the device and the executor, the login-list handler with its validator and parser
+        // (the connection managers take it when CommandExecutor is made), and the services that the controls ask for.
+        public static void RegisterServices()
+        {
+            ResourceLocator.RegisterSingleton<CurrentDevice, CurrentDevice>();
+            ResourceLocator.RegisterSingleton<CommandExecutor, CommandExecutor>();
+            ResourceLocator.Register<ILogInListResponseValidator, LogInListResponseValidator>();
+            ResourceLocator.Register<ILogInListResponseParser, LogInListResponseParser>();
+            ResourceLocator.Register<ILogInListResponseHandler, LogInListResponseHandler>();
+            ResourceLocator.Register<IProcessService, ProcessService>();
+            ResourceLocator.Register<IHardwareVersionInterpreter, HardwareVersionInterpreter>();
+            ResourceLocator.Register<IRuleDependencyCreator, RuleDependencyCreator>();
+            ResourceLocator.Register<IVisibilityDependence, VisibilityDependence>();
+            ResourceLocator.RegisterSingleton<AssignableSensorsCollection, AssignableSensorsCollection>();
         }
 
         private static async Task<int> Run(string port, string familyFolder, List<string[]> pairs)
@@ -43,8 +67,6 @@ namespace Example
             string keyword = pairs.Where(x => x[0] == "keyword").Select(x => x[1]).LastOrDefault();
             var parameters = pairs.Where(x => x[0] != "keyword").ToDictionary(x => int.Parse(x[0]), x => (object)x[1]);
 
-            // ResourceLocator holds the registrations (the login-list handler with its validator and parser, which the
-            // connection managers take when CommandExecutor is made, the device and the executor themselves).
             var currentDevice = ResourceLocator.GetInstance<CurrentDevice>();
             var commandExecutor = ResourceLocator.GetInstance<CommandExecutor>();
 
@@ -59,6 +81,7 @@ namespace Example
                               $"SIM{device.ActiveSim} {device.Sim1Status}/{device.Sim2Status}, features {string.Join(",", device.FwHwFeatures.GetFeatures())}");
 
             var provider = CreateConfigurationProvider(familyFolder);
+            ResourceLocator.RegisterSingleton(provider);
             provider.InitializeExistingConfigurations();
             var supported = provider.GetSupportedConfigurationVersion(device.ConfigurationVersion, device.HwVersion, device.SpecId);
             if (supported.IsFailure)
@@ -126,7 +149,7 @@ namespace Example
             return controls.SelectMany(x => new[] { x }.Concat(Controls(x.NestedControls ?? Enumerable.Empty<UiControl>())));
         }
 
-        private static IConfigurationProvider CreateConfigurationProvider(string familyFolder)
+        public static IConfigurationProvider CreateConfigurationProvider(string familyFolder)
         {
             var settings = new ConfigurationSettings(new Version(1, 0), true, familyFolder);
             var extensionsService = new ExtensionsService();

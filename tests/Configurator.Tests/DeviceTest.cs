@@ -24,6 +24,7 @@ namespace Configurator.Tests
 
         protected DeviceTest(bool startStandIn = true)
         {
+            Composition.EnsureRegistered();
             Directory.CreateDirectory(_directory);
             DevicePath = Path.Combine(_directory, "device");
             Port = Path.Combine(_directory, "port");

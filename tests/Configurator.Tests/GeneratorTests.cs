@@ -5,15 +5,8 @@ using System.Text;
 using System.Xml.Linq;
 using Configuration.Generator;
 using Configuration.Generator.Exceptions;
-using Configuration.Generator.Factories;
-using Configuration.Generator.Families;
 using Configuration.Generator.Interpreters;
-using Configuration.Generator.Shared;
-using Configuration.Generator.Shared.Filters;
-using Configuration.Generator.Shared.Mappers;
-using Configuration.Generator.Shared.Services;
 using Configuration.Generator.Spec;
-using Configuration.Generator.Validation;
 using Xunit;
 
 namespace Configurator.Tests
@@ -22,23 +15,8 @@ namespace Configurator.Tests
     {
         private static readonly string FamilyDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Generator", "FMB");
 
-        // Wired as the program wires it: the real implementations, the family folder, inheritance switched on.
-        private static IConfigurationProvider CreateProvider()
-        {
-            var settings = new ConfigurationSettings(new Version(1, 0), true, FamilyDirectory);
-            var extensionsService = new ExtensionsService();
-            var elementParser = new XElementParser();
-            var specFactory = new SpecFactory(elementParser);
-            var interpreter = new HardwareVersionInterpreter();
-            var softwareFactory = new SoftwareFactory(new HardwareFactory(specFactory, elementParser, interpreter), elementParser, specFactory);
-            var filter = new ConfigurationFilter(extensionsService);
-            var parser = new Configuration.Generator.ConfigurationParser(filter);
-            var variationGenerator = new ConfigurationVariationGenerator(new ConfigurationVariationInheritor(interpreter),
-                new HardwareConfigurationProvider(), new ConfigurationMapper(extensionsService), filter);
-            return new ConfigurationProviderFactory(settings, extensionsService, new BaseExtensionFactory(softwareFactory, elementParser),
-                new ConfigurationCompiler(new ConfigurationFormatter(), parser), variationGenerator, parser,
-                new ConfigurationValidation(), new ConfigurationFamilyCreator()).Create();
-        }
+        // Wired as the example wires it: the real implementations, the family folder, inheritance switched on.
+        private static IConfigurationProvider CreateProvider() => Example.Program.CreateConfigurationProvider(FamilyDirectory);
 
         [Fact]
         public void ListsTheSupportedConfigurationsOfTheFamily()

@@ -22,6 +22,7 @@ namespace Configurator.Tests
         // language file is made the current dictionary.
         private static LanguageDictionary LoadLanguage()
         {
+            Composition.EnsureRegistered();
             var info = new DeviceInfo(new[]
             {
                 new ResponseValue("1", "03.25.00"), new ResponseValue("2", "FMB920:2"), new ResponseValue("5", "WORKING"),

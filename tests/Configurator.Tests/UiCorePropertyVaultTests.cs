@@ -14,6 +14,7 @@ namespace Configurator.Tests
         // The vault as GenerateProperty fills it, without the view's bindings: one typed property per parameter.
         private static PropertyVault CreateVault()
         {
+            Composition.EnsureRegistered();
             var vault = new PropertyVault();
             vault.Add(PropertyObjectCreator.CreateteUInt16DynamicProperty(
                 new UiControl { ParameterId = 100, ParameterType = "uint16", Default = "5", Min = 0, Max = 10 }));

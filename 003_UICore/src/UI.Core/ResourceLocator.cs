@@ -1,39 +1,16 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
-using Configuration.Generator.Interpreters;
-using UI.Core.AssignableSensors;
-using UI.Core.Controls.Dependencies;
-using UI.Core.Communication.ResponseHandlers;
-using UI.Core.Communication.ResponseParsers;
-using UI.Core.Communication.ResponseValidators;
-using UI.Core.Device;
-using UI.Core.Factory;
-using UI.Core.Services;
 
 namespace UI.Core
 {
     /// <summary>
     /// Service locator: gives the registered instance of a service, or builds the registered (or asked) class through its
-    /// constructor, the constructor's parameters being located the same way.
+    /// constructor, the constructor's parameters being located the same way. The program registers its services at its start.
     /// </summary>
     public static class ResourceLocator
     {
         private static readonly ConcurrentDictionary<Type, Func<object>> Factories = new ConcurrentDictionary<Type, Func<object>>();
-
-        static ResourceLocator()
-        {
-            RegisterSingleton<CurrentDevice, CurrentDevice>();
-            RegisterSingleton<CommandExecutor, CommandExecutor>();
-            Register<ILogInListResponseValidator, LogInListResponseValidator>();
-            Register<ILogInListResponseParser, LogInListResponseParser>();
-            Register<ILogInListResponseHandler, LogInListResponseHandler>();
-            Register<IProcessService, ProcessService>();
-            Register<IHardwareVersionInterpreter, HardwareVersionInterpreter>();
-            Register<IRuleDependencyCreator, RuleDependencyCreator>();
-            Register<IVisibilityDependence, VisibilityDependence>();
-            RegisterSingleton<AssignableSensorsCollection, AssignableSensorsCollection>();
-        }
 
         /// <summary>
         /// A new <typeparamref name="TImplementation"/> each time <typeparamref name="TService"/> is asked for
