@@ -1,3 +1,4 @@
+// Part of the stand-in for the FMB tracker (see Program.cs): the files kept on the device (dumps, certificates, uploads).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+// Part of the stand-in for the FMB tracker (see Program.cs): the device's own state of info fields, parameters, keyword, SIM and status values.
 using System;
 using System.Collections.Generic;
 using System.Linq;
