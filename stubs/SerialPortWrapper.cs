@@ -139,6 +139,9 @@ namespace SerialPortWrapper
                 _received.Clear();
             }
 
+            // Mono's FileStream drops its write buffer when its handle is first taken; taken by the reader thread, that
+            // races the first write, which then spins for ever or throws. So it is taken here, before any write.
+            _ = _stream.SafeFileHandle;
             _reading = true;
             _reader = new Thread(ReadLoop) { IsBackground = true, Name = "Link " + address };
             _reader.Start(_stream);

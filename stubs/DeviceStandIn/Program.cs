@@ -80,7 +80,7 @@
 //       dump list (download 1) -> Ack(N), N frames 0x0029 [type u8: 1 folder, 0 file][size u32][name ASCII], the folder first
 //       upload (size, packet count, packet size, CRC, and path or certificate kind) -> 1, 2, 3
 //       file info -> 1, 2, 8, 4;   remove -> 1, 2
-//     0x002A data packet [packet# int32][data]: a reply only on every "packets before ack"-th packet and the last:
+//     0x002A data packet [packet# int32, little-endian as the configurator writes it][data]: a reply only on every "packets before ack"-th packet and the last:
 //       0x002D [code u8: 0 ok (file complete, CRC right), 1 ack, 2 nack (resend), 3 data error][packet# int32]
 //     0x002C from the host: [0] download done, [3] download failed (no reply), [2][chunk# u32] -> that chunk again (0x002B)
 //   Any other command id gets no reply.
@@ -153,9 +153,12 @@ namespace DeviceStandIn
             while (true)
             {
                 Thread.Sleep(500);
-                if (_log)
+                lock (_writeLock) // so that no log line follows the reply that turned the log off
                 {
-                    Send($"[LOG] uptime {(int)(DateTime.UtcNow - _started).TotalSeconds} s\r");
+                    if (_log)
+                    {
+                        Send($"[LOG] uptime {(int)(DateTime.UtcNow - _started).TotalSeconds} s\r");
+                    }
                 }
             }
         }
