@@ -61,8 +61,6 @@ namespace Teltonika.Functional
         public static Maybe<T> None => new Maybe<T>();
 
         public static implicit operator Maybe<T>(T value) => new Maybe<T>(value);
-
-        public static Maybe<T> From(T value) => new Maybe<T>(value);
     }
 
     public static class ResultExtensions
@@ -88,9 +86,6 @@ namespace Teltonika.Functional
 
         public static Result OnSuccess(this Result result, Func<Result> func) =>
             result.IsSuccess ? func() : result;
-
-        public static Result<K> OnSuccess<K>(this Result result, Func<Result<K>> func) =>
-            result.IsSuccess ? func() : Result.Fail<K>(result.Error);
 
         public static Result<T> OnSuccess<T>(this Result<T> result, Action<T> action)
         {
@@ -127,24 +122,10 @@ namespace Teltonika.Functional
             return predicate(result.Value) ? result : Result.Fail<T>(errorMessage);
         }
 
-        public static Result Ensure(this Result result, Func<bool> predicate, string errorMessage)
-        {
-            if (result.IsFailure)
-                return result;
-            return predicate() ? result : Result.Fail(errorMessage);
-        }
-
         public static Result OnFailure(this Result result, Action action)
         {
             if (result.IsFailure)
                 action();
-            return result;
-        }
-
-        public static Result OnFailure(this Result result, Action<string> action)
-        {
-            if (result.IsFailure)
-                action(result.Error);
             return result;
         }
 
@@ -161,7 +142,6 @@ namespace Teltonika.Functional
             return result;
         }
 
-        public static K OnBoth<K>(this Result result, Func<Result, K> func) => func(result);
 
         // Continuations on Task<Result>.
         public static async Task<Result> OnSuccess(this Task<Result> resultTask, Func<Task<Result>> func)
@@ -178,9 +158,6 @@ namespace Teltonika.Functional
 
         public static async Task<Result> OnSuccess(this Task<Result> resultTask, Action action) =>
             (await resultTask.ConfigureAwait(false)).OnSuccess(action);
-
-        public static async Task<Result> OnSuccess(this Task<Result> resultTask, Func<Result> func) =>
-            (await resultTask.ConfigureAwait(false)).OnSuccess(func);
 
         public static async Task<Result> OnFailure(this Task<Result> resultTask, Action action) =>
             (await resultTask.ConfigureAwait(false)).OnFailure(action);

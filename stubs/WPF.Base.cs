@@ -65,8 +65,6 @@ namespace WPF.Base
         public async void Execute(object parameter) => await ExecuteAsync(CancellationToken.None);
 
         public Task ExecuteAsync(CancellationToken cancellationToken) => execute(cancellationToken);
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public class AsyncCommand<T> : ICommand
@@ -87,8 +85,6 @@ namespace WPF.Base
         public async void Execute(object parameter) => await ExecuteAsync((T)parameter, CancellationToken.None);
 
         public Task ExecuteAsync(T parameter, CancellationToken cancellationToken) => execute(parameter, cancellationToken);
-
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public class RelayCommand<T> : ICommand
@@ -113,23 +109,10 @@ namespace WPF.Base.Extras
     // The window's file dialog: there is no window here, so the dialog is never accepted.
     public class OpenFileDialogAdapter
     {
-        private OpenFileDialogAdapter(string initialDirectory, string filter, string title)
-        {
-            InitialDirectory = initialDirectory;
-            Filter = filter;
-            Title = title;
-        }
-
-        public string InitialDirectory { get; }
-
-        public string Filter { get; }
-
-        public string Title { get; }
-
-        public string FileName { get; private set; }
+        public string FileName { get; }
 
         public static OpenFileDialogAdapter Create(string initialDirectory = null, string filter = null, string title = null) =>
-            new OpenFileDialogAdapter(initialDirectory, filter, title);
+            new OpenFileDialogAdapter();
 
         public bool? ShowDialog() => false;
     }
