@@ -102,7 +102,7 @@ namespace DeviceStandIn
                 return new[] { dataError }.Concat(payload.Take(4)).ToArray();
             }
 
-            int number = BitConverter.ToInt32(payload, 0); // the configurator writes the packet number little-endian
+            int number = BitConverter.ToInt32(Tracker.BigEndian(payload.Take(4).ToArray()), 0);
             if (number >= 1 && number <= _upload.Packets)
             {
                 Array.Copy(payload, 4, _upload.Content, (number - 1) * _upload.PacketSize, Math.Min(payload.Length - 4, _upload.Content.Length - (number - 1) * _upload.PacketSize));

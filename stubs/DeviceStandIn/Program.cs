@@ -54,7 +54,7 @@
 //   0x0016 LLS ids          -> 0x0017 [one address byte per sensor]
 //   0x0036 Dallas ids       -> 0x0037 [8-byte id per sensor]
 //   0x0018 BLE scan         -> Ack(N), N frames 0x0019 [address 6][rssi i8][name length u8][name ASCII]
-//   0x001A BLE services [address 6] -> Ack(N), N frames 0x001B [service UUID 16]
+//   0x001A BLE services [address 6] -> Ack(N), N frames 0x001B [service UUID 16, bytes as the UUID is written]
 //   0x002E DOUT [id][state] -> 0x002F [id][state]
 //   0x0030 start acc [seconds] -> 0x0031 [1] (one byte; 0 would be "failed to allocate memory")
 //   0x0034 acc data         -> Ack(N), N frames 0x0035 [int64 Unix seconds][25 samples of X,Y,Z int16], 40 ms apart
@@ -80,7 +80,7 @@
 //       dump list (download 1) -> Ack(N), N frames 0x0029 [type u8: 1 folder, 0 file][size u32][name ASCII], the folder first
 //       upload (size, packet count, packet size, CRC, and path or certificate kind) -> 1, 2, 3
 //       file info -> 1, 2, 8, 4;   remove -> 1, 2
-//     0x002A data packet [packet# int32, little-endian as the configurator writes it][data]: a reply only on every "packets before ack"-th packet and the last:
+//     0x002A data packet [packet# int32][data]: a reply only on every "packets before ack"-th packet and the last:
 //       0x002D [code u8: 0 ok (file complete, CRC right), 1 ack, 2 nack (resend), 3 data error][packet# int32]
 //     0x002C from the host: [0] download done, [3] download failed (no reply), [2][chunk# u32] -> that chunk again (0x002B)
 //   Any other command id gets no reply.

@@ -75,8 +75,8 @@ namespace DeviceStandIn
 
         public List<BleDevice> BleDevices { get; } = new List<BleDevice>
         {
-            new BleDevice(new byte[] { 0x7C, 0xEC, 0x79, 0x01, 0x02, 0x03 }, -60, "EYE SENSOR", Guid.Parse("0000180f-0000-1000-8000-00805f9b34fb"), Guid.Parse("0000181a-0000-1000-8000-00805f9b34fb")),
-            new BleDevice(new byte[] { 0x7C, 0xEC, 0x79, 0x04, 0x05, 0x06 }, -75, "EYE BEACON", Guid.Parse("0000180a-0000-1000-8000-00805f9b34fb"))
+            new BleDevice(new byte[] { 0x7C, 0xEC, 0x79, 0x01, 0x02, 0x03 }, -60, "EYE SENSOR", "0000180f-0000-1000-8000-00805f9b34fb", "0000181a-0000-1000-8000-00805f9b34fb"),
+            new BleDevice(new byte[] { 0x7C, 0xEC, 0x79, 0x04, 0x05, 0x06 }, -75, "EYE BEACON", "0000180a-0000-1000-8000-00805f9b34fb")
         };
 
         public Dictionary<byte, byte> Douts { get; } = new Dictionary<byte, byte> { { 1, 0 }, { 2, 0 } };
@@ -439,12 +439,12 @@ namespace DeviceStandIn
 
     internal sealed class BleDevice
     {
-        public BleDevice(byte[] address, sbyte rssi, string name, params Guid[] services)
+        public BleDevice(byte[] address, sbyte rssi, string name, params string[] services)
         {
             Address = address;
             Rssi = rssi;
             Name = name;
-            Services = services.Select(x => x.ToByteArray()).ToList();
+            Services = services.Select(x => x.Replace("-", "")).Select(x => Enumerable.Range(0, 16).Select(i => Convert.ToByte(x.Substring(i * 2, 2), 16)).ToArray()).ToList(); // as the UUID is written
         }
 
         public byte[] Address { get; }

@@ -76,7 +76,7 @@ namespace Configurator.Tests
             Assert.Equal("Phone", paired.List["A1B2C3D4E5F6"]);
             Assert.True(cleared.Success && clearedAll.Success);
             Assert.Equal(2, ble.Value.Count);
-            Assert.Equal(2, services.Value.Count);
+            Assert.Equal(new[] { "0000180f-0000-1000-8000-00805f9b34fb", "0000181a-0000-1000-8000-00805f9b34fb" }, services.Value.Select(x => x.Value));
         }
 
         [Fact]

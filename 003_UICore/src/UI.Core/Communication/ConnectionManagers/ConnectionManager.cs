@@ -1645,7 +1645,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 			byte[] bytes = new byte[bytesToTake];
 			Array.Copy(fileBytes, startFrom, bytes, 0, bytesToTake);
-			return SendPacketToDevice(packetId, bytes, cancellationToken);
+			return SendPacketToDevice(IPAddress.HostToNetworkOrder(packetId), bytes, cancellationToken);
 		}
 
 		public async Task<Result<DownloadItem>> DownloadFileFromPath(string filePath, CancellationToken cancellationToken, bool shouldReceiveAdditionalResponses = false)
