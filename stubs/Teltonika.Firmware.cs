@@ -32,51 +32,24 @@ namespace Teltonika.Firmware
         public string IMEI { get; set; }
     }
 
-    public enum FirmwareUpdateStatus
-    {
-        Ok,
-        UpdateFailed,
-        FotaRunning,
-        NoSdCard,
-        AnotherPortRunning,
-        NoFreeSpace,
-        InvalidFw,
-        InvalidImei,
-        Cancelled,
-        FwNotMatch,
-        FwUpdateNotAllowed,
-        FwUpdateMustBeExtended,
-        NotAcceptedVersion,
-        NotAcceptedDeviceId,
-        NotAcceptedSpecId,
-        NotAcceptedUnknown
-    }
-
     public sealed class FirmwareUpdateResult
     {
-        private FirmwareUpdateResult(FirmwareUpdateStatus status)
-        {
-            Status = status;
-        }
-
-        public FirmwareUpdateStatus Status { get; }
-
-        public static FirmwareUpdateResult Ok() => new FirmwareUpdateResult(FirmwareUpdateStatus.Ok);
-        public static FirmwareUpdateResult UpdateFailed() => new FirmwareUpdateResult(FirmwareUpdateStatus.UpdateFailed);
-        public static FirmwareUpdateResult FotaRunning() => new FirmwareUpdateResult(FirmwareUpdateStatus.FotaRunning);
-        public static FirmwareUpdateResult NoSdCard() => new FirmwareUpdateResult(FirmwareUpdateStatus.NoSdCard);
-        public static FirmwareUpdateResult AnotherPortRunning() => new FirmwareUpdateResult(FirmwareUpdateStatus.AnotherPortRunning);
-        public static FirmwareUpdateResult NoFreeSpace() => new FirmwareUpdateResult(FirmwareUpdateStatus.NoFreeSpace);
-        public static FirmwareUpdateResult InvalidFw() => new FirmwareUpdateResult(FirmwareUpdateStatus.InvalidFw);
-        public static FirmwareUpdateResult InvalidImei() => new FirmwareUpdateResult(FirmwareUpdateStatus.InvalidImei);
-        public static FirmwareUpdateResult Cancelled() => new FirmwareUpdateResult(FirmwareUpdateStatus.Cancelled);
-        public static FirmwareUpdateResult FwNotMatch() => new FirmwareUpdateResult(FirmwareUpdateStatus.FwNotMatch);
-        public static FirmwareUpdateResult FwUpdateNotAllowed() => new FirmwareUpdateResult(FirmwareUpdateStatus.FwUpdateNotAllowed);
-        public static FirmwareUpdateResult FwUpdateMustBeExtended() => new FirmwareUpdateResult(FirmwareUpdateStatus.FwUpdateMustBeExtended);
-        public static FirmwareUpdateResult NotAcceptedVersion() => new FirmwareUpdateResult(FirmwareUpdateStatus.NotAcceptedVersion);
-        public static FirmwareUpdateResult NotAcceptedDeviceId() => new FirmwareUpdateResult(FirmwareUpdateStatus.NotAcceptedDeviceId);
-        public static FirmwareUpdateResult NotAcceptedSpecId() => new FirmwareUpdateResult(FirmwareUpdateStatus.NotAcceptedSpecId);
-        public static FirmwareUpdateResult NotAcceptedUnknown() => new FirmwareUpdateResult(FirmwareUpdateStatus.NotAcceptedUnknown);
+        public static FirmwareUpdateResult Ok() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult UpdateFailed() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult FotaRunning() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult NoSdCard() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult AnotherPortRunning() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult NoFreeSpace() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult InvalidFw() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult InvalidImei() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult Cancelled() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult FwNotMatch() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult FwUpdateNotAllowed() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult FwUpdateMustBeExtended() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult NotAcceptedVersion() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult NotAcceptedDeviceId() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult NotAcceptedSpecId() => new FirmwareUpdateResult();
+        public static FirmwareUpdateResult NotAcceptedUnknown() => new FirmwareUpdateResult();
     }
 }
 
@@ -138,8 +111,7 @@ namespace Teltonika.FirmwareUpdater
 {
     public enum DeviceType
     {
-        Usb,
-        Bluetooth
+        Usb
     }
 
     public sealed class Port
@@ -147,12 +119,9 @@ namespace Teltonika.FirmwareUpdater
         public Port(string address, DeviceType deviceType)
         {
             Address = address;
-            DeviceType = deviceType;
         }
 
         public string Address { get; }
-
-        public DeviceType DeviceType { get; }
     }
 
     public sealed class PortFactory

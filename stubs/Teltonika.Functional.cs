@@ -81,12 +81,6 @@ namespace Teltonika.Functional
             return result;
         }
 
-        public static Result<K> OnSuccess<K>(this Result result, Func<K> func) =>
-            result.IsSuccess ? Result.Ok(func()) : Result.Fail<K>(result.Error);
-
-        public static Result OnSuccess(this Result result, Func<Result> func) =>
-            result.IsSuccess ? func() : result;
-
         public static Result<T> OnSuccess<T>(this Result<T> result, Action<T> action)
         {
             if (result.IsSuccess)
@@ -100,9 +94,6 @@ namespace Teltonika.Functional
         public static Result<K> OnSuccess<T, K>(this Result<T> result, Func<T, Result<K>> func) =>
             result.IsSuccess ? func(result.Value) : Result.Fail<K>(result.Error);
 
-        public static Result OnSuccess<T>(this Result<T> result, Func<T, Result> func) =>
-            result.IsSuccess ? func(result.Value) : Result.Fail(result.Error);
-
         public static Maybe<K> OnSuccess<T, K>(this Result<T> result, Func<T, Maybe<K>> func) =>
             result.IsSuccess ? func(result.Value) : Maybe<K>.None;
 
@@ -111,9 +102,6 @@ namespace Teltonika.Functional
 
         public static async Task<Result<K>> OnSuccess<T, K>(this Result<T> result, Func<T, Task<Result<K>>> func) =>
             result.IsSuccess ? await func(result.Value).ConfigureAwait(false) : Result.Fail<K>(result.Error);
-
-        public static async Task<Result> OnSuccess(this Result result, Func<Task<Result>> func) =>
-            result.IsSuccess ? await func().ConfigureAwait(false) : result;
 
         public static Result<T> Ensure<T>(this Result<T> result, Func<T, bool> predicate, string errorMessage)
         {
@@ -169,13 +157,7 @@ namespace Teltonika.Functional
         public static async Task<Result<T>> OnSuccess<T>(this Task<Result<T>> resultTask, Action<T> action) =>
             (await resultTask.ConfigureAwait(false)).OnSuccess(action);
 
-        public static async Task<Result<K>> OnSuccess<T, K>(this Task<Result<T>> resultTask, Func<T, K> func) =>
-            (await resultTask.ConfigureAwait(false)).OnSuccess(func);
-
         public static async Task<Result<K>> OnSuccess<T, K>(this Task<Result<T>> resultTask, Func<T, Result<K>> func) =>
-            (await resultTask.ConfigureAwait(false)).OnSuccess(func);
-
-        public static async Task<Result> OnSuccess<T>(this Task<Result<T>> resultTask, Func<T, Result> func) =>
             (await resultTask.ConfigureAwait(false)).OnSuccess(func);
 
         public static async Task<Maybe<K>> OnSuccess<T, K>(this Task<Result<T>> resultTask, Func<T, Maybe<K>> func) =>

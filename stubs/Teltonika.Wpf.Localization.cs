@@ -20,8 +20,6 @@ namespace Teltonika.Wpf.Localization
 
         public void Load() => OnLoad();
 
-        public void Unload() => OnUnload();
-
         public string Translate(string uid, string vid = null, string defaultValue = null, params object[] parameters) =>
             Translate<string>(uid, vid, defaultValue, parameters);
 

@@ -15,31 +15,14 @@ namespace UI.Core.Factory.Controls
             set => SetProperty(ref _collection, value);
         }
 
-        /// <summary>
-        /// Option values that may be chosen (the options of the collection or the bits of the mask).
-        /// </summary>
-        public IEnumerable<T> AllowedValues => _allowedValues;
-
         protected bool AddAllowedValue(T value)
         {
-            if (!_allowedValues.Add(value))
-            {
-                return false;
-            }
-
-            OnPropertyChanged(nameof(AllowedValues));
-            return true;
+            return _allowedValues.Add(value);
         }
 
         protected bool RemoveAllowedValue(T value)
         {
-            if (!_allowedValues.Remove(value))
-            {
-                return false;
-            }
-
-            OnPropertyChanged(nameof(AllowedValues));
-            return true;
+            return _allowedValues.Remove(value);
         }
     }
 }

@@ -2,6 +2,5 @@ namespace UI.Core.MvvmBuilder.Interfaces
 {
     public interface IParameter
     {
-        object Value { get; set; }
     }
 }

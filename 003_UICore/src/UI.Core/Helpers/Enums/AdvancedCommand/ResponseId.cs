@@ -2,7 +2,6 @@ namespace UI.Core.Helpers.Enums.AdvancedCommand
 {
     public enum ResponseId : ushort
     {
-        Unknown = 0x0000,
         Ack = 0x0001,
         StatusData = 0x0003,
         ExtendedStatusData = 0x0103,

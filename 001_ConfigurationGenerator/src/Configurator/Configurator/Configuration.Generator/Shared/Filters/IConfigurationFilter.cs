@@ -6,7 +6,6 @@ namespace Configuration.Generator.Shared.Filters
     public interface IConfigurationFilter
     {
         void RemoveUnauthorisedSpecIds(IEnumerable<Hardware> hardwares);
-        void RemoveHardwaresWithoutType(IEnumerable<Software> softwares);
         ICollection<Software> RemoveDuplicateSoftwares(IEnumerable<Software> softwares);
         bool SoftwaresContainHardware(ISoftware[] softwares, string hardwareVersion, int offset);
     }
