@@ -10,7 +10,8 @@ namespace UI.Core.Helpers.Extensions
             if (!System.Version.TryParse(targetVersion, out var parsedTargetVersion))
                 return false;
 
-            return parsedSourceVersion.ToString(3).Equals(parsedTargetVersion.ToString(3));
+            return parsedSourceVersion.Major == parsedTargetVersion.Major && parsedSourceVersion.Minor == parsedTargetVersion.Minor
+                && parsedSourceVersion.Build == parsedTargetVersion.Build;
         }
 
         public static bool IsLowerOrEqualThan(string currentVersion, string checkVersion, bool checkMajor = true,
