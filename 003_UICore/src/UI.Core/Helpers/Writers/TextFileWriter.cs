@@ -14,7 +14,7 @@ namespace UI.Core.Helpers.Writers
 
         public TextFileWriter(FileInfo fileInfo)
         {
-            _writer = new StreamWriter(fileInfo.OpenWrite());
+            _writer = new StreamWriter(fileInfo.Open(FileMode.Create, FileAccess.Write));
         }
 
         public TextFileWriter(string filePath)
@@ -26,7 +26,7 @@ namespace UI.Core.Helpers.Writers
         {
             try
             {
-                var size = Encoding.ASCII.GetBytes(text).Length;
+                var size = Encoding.UTF8.GetBytes(text).Length;
                 _writer.Write(text);
                 _writer.Flush();
 
