@@ -54,6 +54,17 @@ namespace UI.Core.Communication.Models
             {
                 return Result.Fail("NewPasswordRepeat is empty");
             }
+
+            var result = CheckInput(NewPassword);
+            if (result.IsFailure)
+            {
+                return result;
+            }
+
+            if (!NewPassword.Equals(NewPasswordRepeat))
+            {
+                return Result.Fail("Passwords does not match");
+            }
             
             return Result.Ok();
         }
