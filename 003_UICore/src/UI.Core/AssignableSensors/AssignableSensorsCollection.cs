@@ -14,6 +14,10 @@ namespace UI.Core.AssignableSensors
         {
             AssignableSensors = new ObservableCollection<AssignableSensor> { new AssignableSensor("Select ID", "-1", false, true), new AssignableSensor("0", "0", true, true) };
             AssignableSensors.CollectionChanged += AssignableSensors_CollectionChanged;
+            foreach (var item in AssignableSensors)
+            {
+                item.PropertyChanged += AssignableSensor_PropertyChanged;
+            }
         }
 
 
