@@ -21,6 +21,10 @@ namespace UI.Core.Communication.Events.Notification
                     task.SetResult(Result.Fail("Request was cancelled"));
                 }));
             }
+            else
+            {
+                task.SetResult(Result.Fail($"Notification type {notificationType} cannot be awaited"));
+            }
             
             return await task.Task;
         }
