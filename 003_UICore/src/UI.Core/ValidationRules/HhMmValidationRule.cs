@@ -34,6 +34,10 @@ namespace UI.Core.ValidationRules
                     errors.AppendLine($"Invalid minute - {minuteInt}");
                 }
             }
+            else
+            {
+                errors.AppendLine($"Invalid time - {val}");
+            }
 
             string error = errors.ToString();
             return string.IsNullOrEmpty(error) ? ValidationResult.ValidResult : new ValidationResult(false, error);

@@ -40,6 +40,10 @@ namespace UI.Core.ValidationRules
                     errors.AppendLine($"Invalid day - {dayInt}");
                 }
             }
+            else
+            {
+                errors.AppendLine($"Invalid date - {val}");
+            }
 
             string error = errors.ToString();
             return string.IsNullOrEmpty(error) ? ValidationResult.ValidResult : new ValidationResult(false, error);
