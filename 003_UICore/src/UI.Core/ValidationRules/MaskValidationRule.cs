@@ -18,7 +18,7 @@ namespace UI.Core.ValidationRules
                 return ValidationResult.ValidResult;
             }
             var val = value.ToString();
-            var invalidCharacters = val.Where(c => Mask.IndexOf(char.ToLowerInvariant(c)) < 0).ToArray();
+            var invalidCharacters = val.Where(c => Mask.ToLowerInvariant().IndexOf(char.ToLowerInvariant(c)) < 0).ToArray();
             if (invalidCharacters.Length > 0)
             {
                 return new ValidationResult(false, string.Format("{0} There are some invalid characters: {1}.", val, string.Join(",", invalidCharacters)));
