@@ -29,7 +29,7 @@ namespace UI.Core.ValidationRules
                 return new ValidationResult(false, "There are some invalid characters");
             }
 
-            if(val.Length < 64)
+            if(val.Length != 64)
             {
                 return new ValidationResult(false, "Unlock code must be 64 characters long");
             }
