@@ -93,7 +93,8 @@ namespace UI.Core.Localization
                 if (parameter == null)
                     return fallbackValue;
 
-                parameter.Id = searchKey.PrimaryKey;
+                parameter = new Parameter { Id = searchKey.PrimaryKey, Labels = parameter.Labels, Tooltips = parameter.Tooltips,
+                    Description = parameter.Description, Options = parameter.Options };
             }
 
             if (!searchKey.HaveParams)
