@@ -16,6 +16,7 @@ namespace Configurator.Tests
             Assert.Equal(string.Empty, new Pin(4, "1234", false)["Value"]);
             Assert.Equal(string.Empty, new Pin(4, "", true)["Value"]);
             Assert.Equal("Pin must be filled.", new Pin(4, "", false)["Value"]);
+            Assert.Equal("Pin must be filled.", new Pin()["Value"]);
             Assert.Equal("Pin is too short.", new Pin(4, "12", false)["Value"]);
             Assert.Equal("Pin must be only numbers.", new Pin(4, "12a4", false)["Value"]);
         }

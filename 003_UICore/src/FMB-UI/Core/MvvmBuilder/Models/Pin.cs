@@ -41,7 +41,7 @@ namespace UI.Core.MvvmBuilder.Models
 
                 if (_optional && _value.Length == 0)
                     return result;
-                if (!_optional && _value.Length == 0)
+                if (!_optional && string.IsNullOrEmpty(_value))
                     return "Pin must be filled.";
                 if (_value.Length < _minLength)
                     return "Pin is too short.";
