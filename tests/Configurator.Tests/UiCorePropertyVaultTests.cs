@@ -5,6 +5,7 @@ using Configuration.Generator.Shared.XmlModels;
 using FMB.Portation;
 using SerialPortWrapper;
 using UI.Core.Factory;
+using UI.Core.Factory.DynamicProperties;
 using Xunit;
 
 namespace Configurator.Tests
@@ -67,6 +68,14 @@ namespace Configurator.Tests
             vault.UpdateProperty(101, "web");
 
             Assert.Equal(new Dictionary<int, object> { [101] = "web" }, Changes(vault));
+        }
+
+        [Fact]
+        public void TypedPropertyKeepsItsBounds()
+        {
+            var property = new UInt32DynamicProperty(5, maxValue: 10);
+            property.UpdateValue(12);
+            Assert.Equal(10u, property.Value);
         }
     }
 }
