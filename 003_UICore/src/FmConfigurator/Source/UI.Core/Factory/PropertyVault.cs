@@ -104,6 +104,11 @@ namespace UI.Core.Factory
             _dependencies.Clear();
         }
 
+        private void AddPendingDependency(int parameterId, Action<object> dependency)
+        {
+            _dependencies[parameterId] = _dependencies.TryGetValue(parameterId, out var pending) ? pending + dependency : dependency;
+        }
+
         ObjectDynamicProperty HandleObjectDynamicPropertyGeneration(UiControl uiControl)
         {
             var objectDynamicProperty = PropertyObjectCreator.CreateObjectDynamicProperty(uiControl);
@@ -133,7 +138,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
                     var minValue = uiControl.Min.Equals(decimal.MinValue) ? (byte)0 : (byte)uiControl.Min;
                     byteDynamicProperty.MinValue = minValue > (byte)min2 ? minValue : (byte)min2;
@@ -142,7 +147,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? byte.MaxValue : (byte)uiControl.Max;
                     byteDynamicProperty.MaxValue = maxValue < (byte)max2 ? maxValue : (byte)max2;
@@ -162,7 +167,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
                     var minValue = uiControl.Min.Equals(decimal.MinValue) ? short.MinValue : (short)uiControl.Min;
                     int16DynamicProperty.MinValue = minValue > (short)min2 ? minValue : (short)min2;
@@ -171,7 +176,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? short.MaxValue : (short)uiControl.Max;
                     int16DynamicProperty.MaxValue = maxValue < (short)max2 ? maxValue : (short)max2;
@@ -191,7 +196,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? ushort.MinValue : (ushort)uiControl.Min;
                     uint16DynamicProperty.MinValue = minValue > (ushort)min2 ? minValue : (ushort)min2;
@@ -200,7 +205,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? ushort.MaxValue : (ushort)uiControl.Max;
                     uint16DynamicProperty.MaxValue = maxValue < (ushort)max2 ? maxValue : (ushort)max2;
@@ -220,7 +225,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? int.MinValue : (int)uiControl.Min;
                     int32DynamicProperty.MinValue = minValue > (int)min2 ? minValue : (int)min2;
@@ -229,7 +234,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? int.MaxValue : (int)uiControl.Max;
                     int32DynamicProperty.MaxValue = maxValue < (int)max2 ? maxValue : (int)max2;
@@ -249,7 +254,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? uint.MinValue : (uint)uiControl.Min;
                     uint32DynamicProperty.MinValue = minValue > (uint)min2 ? minValue : (uint)min2;
@@ -258,7 +263,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? uint.MaxValue : (uint)uiControl.Max;
                     uint32DynamicProperty.MaxValue = maxValue < (uint)max2 ? maxValue : (uint)max2;
@@ -278,7 +283,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? long.MinValue : (long)uiControl.Min;
                     int64DynamicProperty.MinValue = minValue > (long)min2 ? minValue : (long)min2;
@@ -287,7 +292,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? long.MaxValue : (long)uiControl.Max;
                     int64DynamicProperty.MaxValue = maxValue < (long)max2 ? maxValue : (long)max2;
@@ -307,7 +312,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? ulong.MinValue : (ulong)uiControl.Min;
                     uint64DynamicProperty.MinValue = minValue > (ulong)min2 ? minValue : (ulong)min2;
@@ -316,7 +321,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? ulong.MaxValue : (ulong)uiControl.Max;
                     uint64DynamicProperty.MaxValue = maxValue < (ulong)max2 ? maxValue : (ulong)max2;
@@ -336,7 +341,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? float.MinValue : (float)uiControl.Min;
                     floatDynamicProperty.MinValue = minValue > (float)min2 ? minValue : (float)min2;
@@ -345,7 +350,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? float.MaxValue : (float)uiControl.Max;
                     floatDynamicProperty.MaxValue = maxValue < (float)max2 ? maxValue : (float)max2;
@@ -365,7 +370,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                _dependencies.Add(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, min2 =>
                 {
 	                double minValue = (double)uiControl.Min;
                     doubleDynamicProperty.MinValue = minValue > (double)min2 ? minValue : (double)min2;
@@ -374,7 +379,7 @@ namespace UI.Core.Factory
 
             if (uiControl.MaxId != 0)
             {
-                _dependencies.Add(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, max2 =>
                 {
 	                double maxValue = (double)uiControl.Max;
                     doubleDynamicProperty.MaxValue = maxValue < (double)max2 ? maxValue : (double)max2;
