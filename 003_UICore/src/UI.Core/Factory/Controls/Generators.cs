@@ -85,7 +85,7 @@ namespace UI.Core.Factory.Controls
                 {
                     control = new GroupBoxControl(uiControl, uiControl.GroupName)
                     {
-                        Controls = GenerateControls(uiControl.NestedControls, showDialog: null)
+                        Controls = GenerateControls(uiControl.NestedControls, showDialog: showDialog)
                     };
                     break;
                 }
@@ -195,7 +195,7 @@ namespace UI.Core.Factory.Controls
                 {
                     control = new GroupControl(uiControl.Orientation)
                     {
-                        Controls = GenerateControls(uiControl.NestedControls, null)
+                        Controls = GenerateControls(uiControl.NestedControls, showDialog)
                     };
                     break;
                 }
@@ -264,7 +264,7 @@ namespace UI.Core.Factory.Controls
                 {
                     control = new GroupBoxControl(uiControl, uiControl.Label ?? uiControl.GroupName)
                     {
-                        Controls = GenerateControls(uiControl.NestedControls)
+                        Controls = GenerateControls(uiControl.NestedControls, showDialog)
                     };
                     break;
                 }
@@ -293,7 +293,7 @@ namespace UI.Core.Factory.Controls
                 {
                     control = new GroupControl(uiControl.Orientation)
                     {
-                        Controls = GenerateControls(uiControl.NestedControls)
+                        Controls = GenerateControls(uiControl.NestedControls, showDialog)
                     };
                     break;
                 }
