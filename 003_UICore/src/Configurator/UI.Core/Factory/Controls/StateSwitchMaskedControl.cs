@@ -73,7 +73,7 @@ namespace UI.Core.Factory.Controls
             var mask = _mask;
             if (mask.Length % 2 > 0)
             {
-                mask = mask.Insert(mask.Length - 1, "0");
+                mask = mask.Insert(0, "0");
             }
 
             if (string.Equals(mask, "00", StringComparison.Ordinal))
