@@ -61,7 +61,7 @@ namespace UI.Core.Factory.Controls
 
         private async Task OnScanProgramNumber(CancellationToken cancellationToken)
         {
-            _busy = true;
+            Busy = true;
             try
             {
                 var result = await _commandExecutor.OnGetLvCanProgramNumbers(cancellationToken);
@@ -77,7 +77,7 @@ namespace UI.Core.Factory.Controls
             }
             finally
             {
-                _busy = false;
+                Busy = false;
             }
         }
 
@@ -95,7 +95,7 @@ namespace UI.Core.Factory.Controls
         public IEnumerable CanProgramNumbers
         {
             get => _canProgramNumbers;
-            set => _canProgramNumbers = value;
+            set => SetProperty(ref _canProgramNumbers, value);
         }
 
         public int SelectedProgramNumber
