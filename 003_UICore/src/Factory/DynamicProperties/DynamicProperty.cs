@@ -39,8 +39,8 @@ namespace UI.Core.Factory.DynamicProperties
                         continue;
                     }
 
-                    SetProperty(ref _value, rule.ValidValueCallback(value));
-                    return;
+                    value = rule.ValidValueCallback(value);
+                    break;
                 }
 
                 foreach (var dependency in Dependencies)
