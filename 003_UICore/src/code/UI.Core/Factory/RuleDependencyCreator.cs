@@ -134,12 +134,12 @@ namespace UI.Core.Factory
             {
                 if (!int.TryParse(currentInterval.Split('-')[0], out var min))
                 {
-                    return false;
+                    continue;
                 }
 
                 if (!int.TryParse(currentInterval.Split('-')[1], out var max))
                 {
-                    return false;
+                    continue;
                 }
                 
                 if (newValueInt >= min && newValueInt <= max)
