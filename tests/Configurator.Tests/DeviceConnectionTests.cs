@@ -37,6 +37,19 @@ namespace Configurator.Tests
         }
 
         [Fact]
+        public async Task ConnectingAgainEndsTheOldSession()
+        {
+            await ConnectAsync();
+            await Executor.SetKeyword("secret", "secret", None);
+
+            var connect = await Executor.OnConnectAsyncCommand(None);
+            var status = await Executor.GetKeywordStatus(None);
+
+            Assert.True(connect.IsSuccess, connect.Error);
+            Assert.False(status.Value.IsAuthorized);
+        }
+
+        [Fact]
         public async Task ReadsTheConfiguration()
         {
             await ConnectAsync();

@@ -242,8 +242,7 @@ namespace UI.Core
 
       if (_currentDevice.Connected)
       {
-        await OnDisconnectInternal(LinkCancellationToken(cancellationToken)
-                                     .Token).ConfigureAwait(false);
+        await OnDisconnectInternal(cancellationToken).ConfigureAwait(false);
       }
 
       return await ConnectionManager(false, _currentDevice.ConnectionType)
