@@ -47,6 +47,11 @@ namespace UI.Core.Helpers
 
             // The device keeps each kind of certificate file in its own place: the kind is sent instead of a path.
             var parametersInfo = await UploadFileUtils.GenerateUploadNotificationParameters(filePath, string.Empty, cancellationToken).ConfigureAwait(false);
+            if (parametersInfo.IsFailure)
+            {
+                return parametersInfo;
+            }
+
             var parameters = parametersInfo.Value.CommandParameters.FileManagementParameters;
             parameters.RemoveAll(x => x.FileManagementRequestParameter == FileManagementRequestParameter.RequestingPath);
             parameters.Add(new FileManagementParameter(FileManagementRequestParameter.Upload, FileManagementParameterValue<byte>.Create((byte)fileType.Type)));
