@@ -221,7 +221,7 @@ namespace UI.Core.DiscoveringServices
                 Log.Info($"Good address added: {e.PortName}");
             }
             
-            _deviceCheckCompletionSource.TrySetResult(true);
+            _deviceCheckCompletionSource?.TrySetResult(true);
         }
 
         private void OnInvalidAddress(InvalidPortEventArgs e)
@@ -244,7 +244,7 @@ namespace UI.Core.DiscoveringServices
                 Log.Info($"Invalid address removed: {e.PortName}");
             }
 
-            _deviceCheckCompletionSource.TrySetResult(false);
+            _deviceCheckCompletionSource?.TrySetResult(false);
         }
     }
 }
