@@ -71,6 +71,7 @@ namespace UI.Core.DiscoveringServices
                         catch (Exception ex)
                         {
                             Log.Error(nameof(OnDiscoveringServiceStateChanged) + "(...)", ex);
+                            Interlocked.CompareExchange(ref _cancellationTokenSource, null, cancellationTokenSource);
                         }
                     }
                 }
@@ -151,7 +152,7 @@ namespace UI.Core.DiscoveringServices
                     await TaskEx.Delay(5000, cancellationToken).ConfigureAwait(false);
                 }
             }
-            catch (TaskCanceledException)
+            catch (OperationCanceledException)
             {
                 Log.Debug("Device scan was cancelled.");
             }
