@@ -92,7 +92,7 @@ namespace UI.Core.EventMessenger
                 return;
             }
 
-            foreach (var item in list)
+            foreach (var item in list.ToArray())
             {
                 item.Execute(args);
             }
