@@ -14,7 +14,7 @@ namespace UI.Core.Services
         {
             try
             {
-                var myProcess = new System.Diagnostics.Process();
+                using var myProcess = new System.Diagnostics.Process();
                 myProcess.StartInfo.FileName = commandPath;
                 myProcess.StartInfo.UseShellExecute = true;
                 myProcess.Start();
@@ -29,7 +29,7 @@ namespace UI.Core.Services
         {
             try
             {
-                var myProcess = new System.Diagnostics.Process();
+                using var myProcess = new System.Diagnostics.Process();
                 myProcess.StartInfo.FileName = "explorer";
                 myProcess.StartInfo.Arguments = path;
                 myProcess.Start();
@@ -44,7 +44,7 @@ namespace UI.Core.Services
         {
             try
             {
-                var myProcess = new System.Diagnostics.Process();
+                using var myProcess = new System.Diagnostics.Process();
                 myProcess.StartInfo.FileName = exePath;
                 myProcess.StartInfo.Arguments = parameters;
                 myProcess.Start();
