@@ -110,7 +110,7 @@ namespace Configuration.Generator
                 {
                     if (childChild.Attribute("Default") == null)
                     {
-                        childChild.Add(collectionControl.Attribute("DefaultText"));
+                        childChild.Add(new XAttribute("Default", collectionControl.Attribute("DefaultText").Value));
                     }
                     else
                     {
