@@ -13,6 +13,8 @@ namespace Configuration.Generator.Shared.XmlModels
         {
             ItemsInColumn = DefaultItemsInColumn;
             TextMaxLength = DefaultTextMaxLength;
+            Min = double.MinValue;
+            Max = double.MaxValue;
         }
 
         [XmlAttribute]
