@@ -32,6 +32,7 @@ namespace Configuration.Generator.Shared.XmlModels
             Orientation = Orientation.Vertical;
             Min = DefaultMinValue;
             Max = DefaultMaxValue;
+            FontSize = DefaultFontSize;
         }
 
         [XmlAttribute]
