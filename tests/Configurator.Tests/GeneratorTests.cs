@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using Configuration.Generator;
 using Configuration.Generator.Exceptions;
+using Configuration.Generator.Extensions;
 using Configuration.Generator.Interpreters;
 using Configuration.Generator.Spec;
 using Xunit;
@@ -99,9 +101,27 @@ namespace Configurator.Tests
             Assert.Equal("Byte", sleep.ParameterType);
             Assert.Equal(new[] { "Off", "On" }, sleep.CollectionConfiguration.CollectionItems.Select(x => x.Text));
             Assert.Equal(108, sleep.NestedControls.Single().ParameterId);
+            Assert.Equal(double.MaxValue, configuration.ViewConfigurations.Single().UiControls.Single(x => x.ParameterId == 102).ListConfiguration.Max);
             var ioItem = configuration.IoConfigurations.Single().IoItems.Single();
             Assert.Equal(200, ioItem.IoId);
             Assert.Equal(2, ioItem.PriorityUiControl.CollectionConfiguration.CollectionItems.Count);
+        }
+
+        [Fact]
+        public void GivesATemplateTextTheDefaultTextOfItsControl()
+        {
+            var control = XElement.Parse("<IOItem IOTemplate=\"Digital\" DefaultText=\"Ignition\" />");
+            var template = XElement.Parse("<IOTemplate Name=\"Digital\"><IOItem><Text /></IOItem></IOTemplate>");
+
+            new ConfigurationFormatter().MatchAndMergeElements(new[] { control }, new Dictionary<string, XElement> { ["Digital"] = template }, "IOTemplate");
+
+            Assert.Equal("Ignition", (string)control.Element("Text").Attribute("Default"));
+        }
+
+        [Fact]
+        public void SplitsASequenceIntoChunksKeepingTheRest()
+        {
+            Assert.Equal(new[] { new[] { 1, 2 }, new[] { 3 } }, new[] { 1, 2, 3 }.Split(2));
         }
 
         [Fact]
