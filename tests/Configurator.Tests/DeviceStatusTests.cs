@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using SerialPortWrapper;
 using UI.Core.Communication.Responses.AdvancedResponses;
@@ -83,5 +84,35 @@ namespace Configurator.Tests
             device.Write(bytes, 0, bytes.Length);
             device.Flush();
         }
+    }
+
+    public class DeviceOddAnswerTests : DeviceTest
+    {
+        public DeviceOddAnswerTests() : base(startStandIn: false)
+        {
+        }
+
+        // Nothing answers; each request is given up after half a second, as a user cancels it.
+        [Fact]
+        public async Task ReleasesThePortAfterARequestThatGotNoAnswer()
+        {
+            Device.Port = Port;
+            Device.ConnectionType = ConnectionType.SerialPort;
+            Device.Initialized = true;
+
+            var status = await Executor.GetKeywordStatus(Port, true, Cancel());
+            var afterStatus = await Executor.OnGetDeviceInfoFromPort(Port, ConnectionType.SerialPort, Cancel());
+            var code = await Executor.OnGetUnlockCode(Port, Cancel());
+            var afterCode = await Executor.OnGetDeviceInfoFromPort(Port, ConnectionType.SerialPort, Cancel());
+            var connect = await Executor.OnConnectAsyncCommand(Cancel());
+            var afterConnect = await Executor.OnGetDeviceInfoFromPort(Port, ConnectionType.SerialPort, Cancel());
+
+            Assert.Equal("Failed to disable log", status.Error);
+            Assert.Equal("Failed to disable log", code.Error);
+            Assert.True(connect.IsFailure);
+            Assert.All(new[] { afterStatus, afterCode, afterConnect }, x => Assert.Equal("Not connected", x.Error));
+        }
+
+        private static CancellationToken Cancel() => new CancellationTokenSource(500).Token;
     }
 }

@@ -218,6 +218,7 @@ namespace UI.Core.Communication.ConnectionManagers
 				var connectResult = await InternalConnect(cancellationToken).ConfigureAwait(false);
 				if (!connectResult.IsSuccess)
 				{
+					Link.Close();
 					Log.Error(connectResult.Error);
 					return connectResult;
 				}
@@ -420,6 +421,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 					if (log.IsFailure)
 					{
+						Link.Close();
 						return Result.Fail<KeywordInfo>("Failed to disable log");
 					}
 				}
@@ -430,7 +432,7 @@ namespace UI.Core.Communication.ConnectionManagers
 				{
 					await Link
 						.WriteAsync(EnableLogCommand.Default, cancellationToken)
-						.OnSuccess(() => Link.Close()).ConfigureAwait(false);
+						.OnBoth(_ => Link.Close()).ConfigureAwait(false);
 				}
 
 				return keywordInfo;
@@ -505,6 +507,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				if (log.IsFailure)
 				{
+					Link.Close();
 					return Result.Fail<string>("Failed to disable log");
 				}
 
@@ -518,7 +521,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				await Link
 					.WriteAsync(EnableLogCommand.Default, cancellationToken)
-					.OnSuccess(() => Link.Close()).ConfigureAwait(false);
+					.OnBoth(_ => Link.Close()).ConfigureAwait(false);
 
 				if (unlockCode.IsFailure)
 				{
