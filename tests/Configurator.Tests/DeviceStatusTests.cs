@@ -113,6 +113,54 @@ namespace Configurator.Tests
             Assert.All(new[] { afterStatus, afterCode, afterConnect }, x => Assert.Equal("Not connected", x.Error));
         }
 
+        // A BlueNRG device whose log line comes in place of the asset info.
+        [Fact]
+        public async Task TakesTheInfoWhenTheAssetInfoIsNotGiven()
+        {
+            Answer(new Dictionary<string, string>
+            {
+                [".log:0"] = "LOG:0\r",
+                [":cfg_info"] = "cfg_info:0:03.27.07\rcfg_info:2:FMB920-X\rcfg_info:12:16384\r",
+                ["@asset_send"] = "[LOG] uptime 3 s\r"
+            });
+
+            var info = await Executor.OnGetDeviceInfoFromPort(Port, ConnectionType.SerialPort, None);
+            var again = await Executor.OnGetDeviceInfoFromPort(Port, ConnectionType.SerialPort, None);
+
+            Assert.Equal("-", info.Value.BlueFirmwareVersion);
+            Assert.True(again.IsSuccess, again.Error);
+        }
+
         private static CancellationToken Cancel() => new CancellationTokenSource(500).Token;
+
+        // Answers, in the device's place, each text request that starts with a key with its reply; others get none.
+        private void Answer(Dictionary<string, string> replies)
+        {
+            var device = new FileStream(DevicePath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
+            Task.Run(() =>
+            {
+                using (device)
+                {
+                    string received = string.Empty;
+                    var buffer = new byte[256];
+                    int count;
+                    while ((count = device.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        received += Encoding.ASCII.GetString(buffer, 0, count);
+                        for (int end; (end = received.IndexOf('\r')) >= 0; received = received.Substring(end + 1))
+                        {
+                            string request = received.Substring(0, end);
+                            string reply = replies.FirstOrDefault(x => request.StartsWith(x.Key, StringComparison.Ordinal)).Value;
+                            if (reply != null)
+                            {
+                                byte[] bytes = Encoding.ASCII.GetBytes(reply);
+                                device.Write(bytes, 0, bytes.Length);
+                                device.Flush();
+                            }
+                        }
+                    }
+                }
+            });
+        }
     }
 }

@@ -186,7 +186,10 @@ namespace UI.Core.Communication.ConnectionManagers
 						.ExecuteWithTimeout(token => Link.ReadAsync(token), 10000, "Asset command timed out", cancellationToken).ToResult("Not connected"))
 						.OnSuccess((Response infoResponse) => GetBlueNrgInfo(infoResponse).ToResult("Failed to get asset info"));
 
-					deviceInfo.Value.BlueFirmwareVersion = blueNrgInfo.Value;
+					if (blueNrgInfo.IsSuccess)
+					{
+						deviceInfo.Value.BlueFirmwareVersion = blueNrgInfo.Value;
+					}
 				}
 			}
 
