@@ -131,7 +131,28 @@ namespace Configurator.Tests
             Assert.True(again.IsSuccess, again.Error);
         }
 
+        [Fact]
+        public async Task GivesUpTheResetWhenTheSaveIsNotAnswered()
+        {
+            Answer(new Dictionary<string, string> { [":cfg_connect"] = "<CFG_CONNECT>\r", [":cfg_default"] = "<DEFAULT_CFG_END>\r" });
+            await ConnectAsTheWindow();
+
+            var reset = Executor.OnResetToDefaultAsyncCommand(None);
+
+            Assert.Same(reset, await Task.WhenAny(reset, Task.Delay(40000)));
+            Assert.Equal("Failed get responce", (await reset).Error);
+        }
+
         private static CancellationToken Cancel() => new CancellationTokenSource(500).Token;
+
+        private async Task ConnectAsTheWindow()
+        {
+            Device.Port = Port;
+            Device.ConnectionType = ConnectionType.SerialPort;
+            Device.Initialized = true;
+            var connect = await Executor.OnConnectAsyncCommand(None);
+            Assert.True(connect.IsSuccess, connect.Error);
+        }
 
         // Answers, in the device's place, each text request that starts with a key with its reply; others get none.
         private void Answer(Dictionary<string, string> replies)

@@ -580,7 +580,8 @@ namespace UI.Core.Communication.ConnectionManagers
 					.ExecuteWithTimeout(readToken => Link.ReadAsync(readToken, new byte[] { 13 }), Timeout, "Timeout", token).ToResult("Failed reset to default"))
 					.Ensure((Response response) => string.Equals(response.Text, "<DEFAULT_CFG_END>\r", StringComparison.Ordinal), "Reset failed")
 					.OnSuccess((Response response) => Link.WriteAsync(storeConfigurationCommand, token))
-					.OnSuccess(() => Link.ReadAsync(token, new byte[] { 13 }).ToResult("Failed get responce"))
+					.OnSuccess(() => ResultTimeoutExtension
+					.ExecuteWithTimeout(readToken => Link.ReadAsync(readToken, new byte[] { 13 }), SerialPortReadRecordsTimeout, "Timeout", token).ToResult("Failed get responce"))
 					.OnSuccess((Response response) => GetStoreConfigurationValue(response))
 					.Ensure((int value) => value == 1, "Save command failed")
 					.ConfigureAwait(false);
