@@ -143,6 +143,17 @@ namespace Configurator.Tests
             Assert.Equal("Failed get responce", (await reset).Error);
         }
 
+        [Fact]
+        public async Task SaysWhyTheTransparentModeWasNotLeft()
+        {
+            Answer(new Dictionary<string, string> { [":cfg_connect"] = "<CFG_CONNECT>\r", ["@asset_transp_off"] = "ERROR\r" });
+            await ConnectAsTheWindow();
+
+            var exit = await Executor.OnEscapeTranspMode(None);
+
+            Assert.Equal("Failed to exit transparent mode", exit.Error);
+        }
+
         private static CancellationToken Cancel() => new CancellationTokenSource(500).Token;
 
         private async Task ConnectAsTheWindow()

@@ -1892,7 +1892,7 @@ namespace UI.Core.Communication.ConnectionManagers
 					}
 				}
 				
-				return Result.Fail(result.Error);
+				return Result.Fail(result.IsFailure ? result.Error : "Failed to exit transparent mode");
 			}
 			finally
 			{
