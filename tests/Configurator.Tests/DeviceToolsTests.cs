@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Configuration.Generator.Shared.XmlModels;
+using SerialPortWrapper;
 using Teltonika.Functional;
 using UI.Core.Communication;
+using UI.Core.Communication.Responses;
 using UI.Core.Factory;
 using Xunit;
 
@@ -66,6 +69,7 @@ namespace Configurator.Tests
             await Executor.StopScan(None);
             var ble = await Executor.DiscoverBleDevices(None);
             var services = await Executor.GetBleServices(new byte[] { 0x7C, 0xEC, 0x79, 0x01, 0x02, 0x03 }, None);
+            var shortList = (BluetoothControlInfoDevList)BluetoothControlResponse.GetResponseValues(new Response(Encoding.ASCII.GetBytes("<BTCMDRES>1,1,1,A1B2C3D4E5F6,Phone\r"))).Value;
 
             Assert.True(((BluetoothControlInfoDefault)discoverable.Value).Success);
             Assert.True(scanning.Running);
@@ -74,6 +78,7 @@ namespace Configurator.Tests
             Assert.Equal(1, waiting.State);
             Assert.True(pin.Success);
             Assert.Equal("Phone", paired.List["A1B2C3D4E5F6"]);
+            Assert.Equal("Phone", shortList.List["A1B2C3D4E5F6"]);
             Assert.True(cleared.Success && clearedAll.Success);
             Assert.Equal(2, ble.Value.Count);
             Assert.Equal(new[] { "0000180f-0000-1000-8000-00805f9b34fb", "0000181a-0000-1000-8000-00805f9b34fb" }, services.Value.Select(x => x.Value));

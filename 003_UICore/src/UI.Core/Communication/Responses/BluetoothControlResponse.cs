@@ -33,7 +33,7 @@ namespace UI.Core.Communication.Responses
                 if (values.Length > 3)
                 {
                     var item = new BluetoothControlInfoDevList(cmd, subcmd);
-                    for (int i = 2; i < 12; ++i)
+                    for (int i = 2; i < 12 && i * 2 < values.Length; ++i)
                     {
                         var addr = values[i * 2 - 1];
                         if (addr.All(x => x == '0')) //BTAddr == 000000000000
