@@ -8,7 +8,9 @@ using Configuration.Generator.Shared.XmlModels;
 using SerialPortWrapper;
 using Teltonika.Functional;
 using UI.Core.Communication;
+using UI.Core.Communication.ConnectionManagers;
 using UI.Core.Communication.Responses;
+using UI.Core.Conventions;
 using UI.Core.Factory;
 using Xunit;
 
@@ -49,6 +51,21 @@ namespace Configurator.Tests
             Assert.Equal(21, info.Value.FileSize);
             Assert.Equal(1700000200, info.Value.TimeStamp);
             Assert.True(missing.IsFailure);
+        }
+
+        // The window deletes through CommandExecutor, which sends on the Messenger (WPF): the connection manager is used alone.
+        [Fact]
+        public async Task DeletesAFileOnTheDevice()
+        {
+            var manager = ConnectionManager.CreateSerial();
+            manager.UpdateStatusProtocolFeatures(StatusProtocolFeatures.Maintenance);
+            await manager.Connect(Port, None);
+
+            var deleted = await manager.DeleteFilesFromDevice("/sd/trip.csv", None);
+            var missing = await manager.DeleteFilesFromDevice("/sd/trip.csv", None);
+
+            Assert.True(deleted.IsSuccess, deleted.Error);
+            Assert.Equal("File not found", missing.Error);
         }
 
         [Fact]

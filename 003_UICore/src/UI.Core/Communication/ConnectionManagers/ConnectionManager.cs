@@ -1770,13 +1770,9 @@ namespace UI.Core.Communication.ConnectionManagers
 				var result = await Link
 					.WriteAsync(executeActionResult.Value, cancellationToken)
 					.OnSuccess(() => AdvancedReadInternal(executeActionResult.Value, ResponseId.CertificateSaveCommand, cancellationToken))
-					.OnSuccess(response =>
-					{
-						var parsedClass = new FileDeleteAckParser(response);
-						parsedClass.GetValue();
-					}).ConfigureAwait(false);
+					.ConfigureAwait(false);
 
-				return result.IsFailure ? result : Result.Ok();
+				return result.IsFailure ? result : new FileDeleteAckParser(result.Value).GetValue();
 			}
 			finally
 			{
