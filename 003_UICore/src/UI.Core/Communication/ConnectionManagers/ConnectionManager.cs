@@ -1088,7 +1088,7 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				for (int i = 0; i < additionalResponsesCount.Value; i++)
 				{
-					await AdvancedReadInternal(command.Value, cancellationToken)
+					var read = await AdvancedReadInternal(command.Value, cancellationToken)
 						.OnSuccess(response =>
 						{
 							return GetBleDiscoverValues(response);
@@ -1096,6 +1096,11 @@ namespace UI.Core.Communication.ConnectionManagers
 						{
 							responseValues.AddRange(values);
 						}).ConfigureAwait(false);
+
+					if (read.IsFailure)
+					{
+						return Result.Fail<List<ResponseValue>>(read.Error);
+					}
 				}
 				return Result.Ok(responseValues);
 			}
@@ -1129,12 +1134,17 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				for (int i = 0; i < additionalResponsesCount.Value; i++)
 				{
-					await AdvancedReadInternal(command.Value, cancellationToken)
+					var read = await AdvancedReadInternal(command.Value, cancellationToken)
 						.OnSuccess(response =>
 						{
 							var values = new BleServicesParser(response).GetValue();
 							responseValues.AddRange(values);
 						}).ConfigureAwait(false);
+
+					if (read.IsFailure)
+					{
+						return Result.Fail<List<ResponseValue>>(read.Error);
+					}
 				}
 
 				return Result.Ok(responseValues);
@@ -1224,11 +1234,16 @@ namespace UI.Core.Communication.ConnectionManagers
 
 				for (int i = 0; i < additionalResponsesCount.Value; i++)
 				{
-					await AdvancedReadInternal(command.Value, cancellationToken)
+					var read = await AdvancedReadInternal(command.Value, cancellationToken)
 						.OnSuccess(response =>
 						{
 							responses.Add(response);
 						}).ConfigureAwait(false);
+
+					if (read.IsFailure)
+					{
+						return Result.Fail<List<AccResult>>(read.Error);
+					}
 				}
 
 				return new AccResultParser(responses).GetValue();
@@ -1825,7 +1840,11 @@ namespace UI.Core.Communication.ConnectionManagers
 			Log.Debug($"Expected packets: {count}");
 			for (int i = 0; i < count; i++)
 			{
-				_ = await AdvancedReadInternal(command, cancellationToken).OnSuccess((response) => responses.Add(response)).ConfigureAwait(false);
+				var read = await AdvancedReadInternal(command, cancellationToken).OnSuccess((response) => responses.Add(response)).ConfigureAwait(false);
+				if (read.IsFailure)
+				{
+					return Result.Fail<List<AdvancedResponse>>(read.Error);
+				}
 			}
 
 			return Result.Ok(responses);
