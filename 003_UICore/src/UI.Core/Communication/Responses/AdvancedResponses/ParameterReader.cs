@@ -17,6 +17,11 @@ namespace UI.Core.Communication.Responses.AdvancedResponses
                        ?? throw new FormatException($"Unknown value type {typeCode}");
             index++;
 
+            if (type == typeof(string) && index >= bytes.Length)
+            {
+                throw new FormatException("Value is cut short");
+            }
+
             int length = type == typeof(string) ? bytes[index++] : Marshal.SizeOf(type);
             if (index + length > bytes.Length)
             {
