@@ -106,6 +106,7 @@ namespace Configurator.Tests
         [Theory]
         [InlineData("Base.xml", "<List List=", "<Collection ParameterId=\"2\" Collection=\"Nope\" />\n      <List List=", "Collection \"Nope\" has not been defined.")]
         [InlineData("BaseExtension.xml", "Version=\"FMB920:1\"", "Version=\"fmb\"", "Hardware version pattern 'fmb' is not valid.")]
+        [InlineData("Specs/1.xml", "g-list", "nope", "Guid \"nope\" has not been defined.")]
         public void OneFaultGivesExactlyItsErrorRowAndTheRunGoesOn(string file, string text, string replacement, string error)
         {
             var path = Path.Combine(_config, file);

@@ -294,7 +294,7 @@ namespace ConfigurationParser
             foreach (var item in removeItems.Items)
             {
                 _referencedGuids.Add(new ResourceReference(deviceType, fileName, item.Guid));
-                GetReferencesFromUiControl(item, deviceType, fileName);
+                GetReferencesFromUiControl(item, deviceType, fileName, false);
             }
         }
 
@@ -527,9 +527,9 @@ namespace ConfigurationParser
             }
         }
 
-        private void GetReferencesFromUiControl(UiControl control, string deviceType, string fileName)
+        private void GetReferencesFromUiControl(UiControl control, string deviceType, string fileName, bool definesGuid = true)
         {
-            if (!string.IsNullOrWhiteSpace(control.Guid))
+            if (definesGuid && !string.IsNullOrWhiteSpace(control.Guid))
             {
                 _definedGuids.Add(new ResourceReference(deviceType, fileName, control.Guid));
             }
