@@ -70,6 +70,14 @@ namespace Configurator.Tests
         }
 
         [Fact]
+        public void SerializedValuesReadBackAsTheyWere()
+        {
+            var item = new ConfigurationParser.Base.Item { Label = "a < b & \"c\"\nd" };
+
+            Assert.Equal(item.Label, Serializer.DeserializeFromString<ConfigurationParser.Base.Item>(Serializer.Serialize(item)).Label);
+        }
+
+        [Fact]
         public void CleanFolderIsValidatedRecursivelyIntoAllThreeReportsWithoutErrorRows()
         {
             RunValidation("-w", "-h");

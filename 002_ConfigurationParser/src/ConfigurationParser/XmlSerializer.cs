@@ -1,11 +1,14 @@
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 
 namespace ConfigurationParser
 {
     public static class Serializer
     {
+        private const string BareAmpersand = @"&(?!(?:lt|gt|quot|apos|#[0-9]+|#x[0-9a-fA-F]+);)"; // Serialize writes every & bare, so only the other entities and character references are read as such
+
         public static string Serialize<T>(T obj)
         {
             var serializer = new XmlSerializer(typeof(T));
@@ -53,7 +56,7 @@ namespace ConfigurationParser
         public static T DeserializeFromString<T>(string input)
         {
             var serializer = new XmlSerializer(typeof(T));
-            using (var reader = new StringReader(input.Replace("&", "&amp;")))
+            using (var reader = new StringReader(Regex.Replace(input, BareAmpersand, "&amp;")))
             {
                 var obj = (T)serializer.Deserialize(reader);
                 reader.Close();
@@ -65,7 +68,7 @@ namespace ConfigurationParser
         public static object DeserializeFromString(System.Type objType, string input)
         {
             var serializer = new XmlSerializer(objType);
-            using (var reader = new StringReader(input.Replace("&", "&amp;")))
+            using (var reader = new StringReader(Regex.Replace(input, BareAmpersand, "&amp;")))
             {
                 var obj = serializer.Deserialize(reader);
                 reader.Close();
