@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
 using Configuration.Generator.Interpreters;
 using ConfigurationParser;
@@ -87,6 +89,21 @@ namespace Configurator.Tests
             Assert.Equal(0, ErrorRows(errors));
             Assert.DoesNotContain("<table", Report("warnings.html"));
             Assert.DoesNotContain("<table", Report("hints.html"));
+        }
+
+        [Fact]
+        public void ConsoleOutputIsPlainText()
+        {
+            var start = new ProcessStartInfo("mono", $"\"{Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ConfigurationParser.exe")}\" validateconfiguration \"--config={_config}\" \"--localization={_localization}\" \"--validatedir={_reports}\" -c")
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            using (var parser = Process.Start(start))
+            {
+                parser.StandardInput.Close();
+                var output = new MemoryStream();
+                parser.StandardOutput.BaseStream.CopyTo(output);
+                Assert.Contains("ERROR|" + Path.Combine(_config, "Base.xml"), Encoding.UTF8.GetString(output.ToArray()), StringComparison.Ordinal);
+                parser.WaitForExit();
+            }
         }
 
         [Fact]

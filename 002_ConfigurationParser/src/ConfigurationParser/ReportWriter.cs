@@ -295,7 +295,7 @@ namespace ConfigurationParser
                 const string consoleName = "console";
                 var target = new ColoredConsoleTarget(consoleName);
                 target.Layout = new SimpleLayout("${level:uppercase=true}|${message}");
-                target.Encoding = Encoding.UTF32;
+                target.Encoding = new UTF8Encoding(false);
                 var warningRule = new ConsoleRowHighlightingRule
                 {
                     Condition = ConditionParser.ParseExpression("level == LogLevel.Warn"),
