@@ -114,7 +114,7 @@ namespace ConfigurationParser
             }
             catch
             {
-                // Ignore
+                throw;
             }
         }
 
