@@ -928,7 +928,7 @@ namespace ConfigurationParser
             if (line.Contains(@"<!--"))
                 result = line.Split(new[] { "<!--" }, StringSplitOptions.None).First().TrimEnd();
             if (line.Contains(@"-->"))
-                result += line.Split(new[] { "-->" }, StringSplitOptions.None).Last().TrimStart();
+                result = (line.Contains(@"<!--") ? result : "") + line.Split(new[] { "-->" }, StringSplitOptions.None).Last().TrimStart();
 
             return result;
         }
