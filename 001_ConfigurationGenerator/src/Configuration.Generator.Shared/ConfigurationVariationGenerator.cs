@@ -16,11 +16,11 @@ namespace Configuration.Generator.Shared
         private readonly IConfigurationFilter _configurationFilter;
         private readonly IConfigurationMapper _configurationMapper;
         private readonly IHardwareConfigurationProvider _hardwareConfigurationProvider;
-        private readonly IConfigurationVariationInheritor _configurationGenerator;
+        private readonly IConfigurationVariationInheritor _configurationVariationInheritor;
 
-        public ConfigurationVariationGenerator(IConfigurationVariationInheritor configurationGenerator, IHardwareConfigurationProvider hardwareConfigurationProvider, IConfigurationMapper configurationMapper, IConfigurationFilter configurationFilter)
+        public ConfigurationVariationGenerator(IConfigurationVariationInheritor configurationVariationInheritor, IHardwareConfigurationProvider hardwareConfigurationProvider, IConfigurationMapper configurationMapper, IConfigurationFilter configurationFilter)
         {
-            _configurationGenerator = configurationGenerator;
+            _configurationVariationInheritor = configurationVariationInheritor;
             _hardwareConfigurationProvider = hardwareConfigurationProvider;
             _configurationMapper = configurationMapper;
             _configurationFilter = configurationFilter;
@@ -31,25 +31,25 @@ namespace Configuration.Generator.Shared
             bool allowUnauthorizedSpecs = false)
         {
 
-            var baseExtension1 = FileStore.Instance.XmlDeserializeUnsafe<BaseExtensions>(baseExtension);
+            var baseExtensions = FileStore.Instance.XmlDeserializeUnsafe<BaseExtensions>(baseExtension);
 
 
             if (denormalizeHardwares)
             {
-                _configurationGenerator.DenormalizeHardwares(baseExtension1.Softwares);
+                _configurationVariationInheritor.DenormalizeHardwares(baseExtensions.Softwares);
             }
 
             var hardwareVersionTypes = _hardwareConfigurationProvider.GetSerializedHardwareTypes(hardwareDoc);
 
-            var hardwares = baseExtension1.Softwares.SelectMany((Software sw) => sw.Hardwares).ToList();
+            var hardwares = baseExtensions.Softwares.SelectMany((Software sw) => sw.Hardwares).ToList();
 
             _configurationMapper.MapTypeToVersion(hardwareVersionTypes.Types, hardwares);
 
             List<Software> softwares =
-                baseExtension1.Softwares.OrderBy((Software x) => Version.Parse(x.Version)).ToList();
+                baseExtensions.Softwares.OrderBy((Software x) => Version.Parse(x.Version)).ToList();
             _configurationFilter.RemoveDuplicateSoftwares(softwares);
 
-            _configurationGenerator.GenerateConfigurationWithInheritance(softwares);
+            _configurationVariationInheritor.GenerateConfigurationWithInheritance(softwares);
 
             if (!allowUnauthorizedSpecs)
             {
