@@ -203,11 +203,11 @@ namespace Configuration.Generator
             }
         }
 
-        private static void ModifyTargetElements(XElement target, ICollection<XElement> modifyElement)
+        private static void ModifyTargetElements(XElement target, ICollection<XElement> modifyElements)
         {
-            foreach (var modifyElements in modifyElement.Elements())
+            foreach (var modifyElement in modifyElements.Elements())
             {
-                foreach (var modifyChildElement in modifyElements.Elements())
+                foreach (var modifyChildElement in modifyElement.Elements())
                 {
                     if (target.Element(modifyChildElement.Name) == null)
                     {

@@ -122,13 +122,13 @@ namespace Configuration.Generator
             }
         }
 
-        private static void AddAttributes(XElement element1, XElement childElement)
+        private static void AddAttributes(XElement targetElement, XElement childElement)
         {
             foreach (var childAttribute in childElement.Attributes())
             {
-                if (element1.Attribute(childAttribute.Name) == null)
+                if (targetElement.Attribute(childAttribute.Name) == null)
                 {
-                    element1.Add(childAttribute);
+                    targetElement.Add(childAttribute);
                 }
             }
         }

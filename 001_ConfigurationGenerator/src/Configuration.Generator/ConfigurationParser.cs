@@ -25,13 +25,13 @@ namespace Configuration.Generator
             ISoftware[] orderedSoftwares = softwares.OrderByDescending(sw => sw.Version).ToArray();
 
             string currentHardwareVersion = subjectHardwareVersion;
-            var tempVersionStore = "";
+            var extendedHardwareVersion = "";
 
             for (int i = 0; i < orderedSoftwares.Length; i++)
             {
-                if (orderedSoftwares[i].TryGetHardware(tempVersionStore, out _))
+                if (orderedSoftwares[i].TryGetHardware(extendedHardwareVersion, out _))
                 {
-                    currentHardwareVersion = tempVersionStore;
+                    currentHardwareVersion = extendedHardwareVersion;
                 }
 
                 hardwareSoftwarePairs.Add(new HardwareSoftwarePair(currentHardwareVersion, orderedSoftwares[i]));
@@ -51,7 +51,7 @@ namespace Configuration.Generator
                         throw new InvalidConfigurationException($"Cannot extend hardware '{resultHardware.Extends}' since it has not been defined.");
                     }
 
-                    tempVersionStore = resultHardware.Extends;
+                    extendedHardwareVersion = resultHardware.Extends;
                 }
             }
 

@@ -189,23 +189,23 @@ namespace Configuration.Generator
 
         private void AdaptWikiUrls(Shared.XmlModels.Configuration configuration)
         {
-            foreach (var configurationWikiUrl in configuration.ViewConfigurations
+            foreach (var uiControl in configuration.ViewConfigurations
                                                   .SelectMany(x=>x.UiControls)
                                                   .Where(x=>!string.IsNullOrEmpty(x.WikiUrl)))
             {
-                configurationWikiUrl.WikiUrl = WikiUrlAdapter.Change(configurationWikiUrl.WikiUrl, configuration.FmType);
+                uiControl.WikiUrl = WikiUrlAdapter.Change(uiControl.WikiUrl, configuration.FmType);
             }
 
-            foreach (var configurationWikiUrl in configuration.IoConfigurations.Where(x => !string.IsNullOrEmpty(x.WikiUrl)))
+            foreach (var ioConfiguration in configuration.IoConfigurations.Where(x => !string.IsNullOrEmpty(x.WikiUrl)))
             {
-                configurationWikiUrl.WikiUrl = WikiUrlAdapter.Change(configurationWikiUrl.WikiUrl, configuration.FmType);
+                ioConfiguration.WikiUrl = WikiUrlAdapter.Change(ioConfiguration.WikiUrl, configuration.FmType);
             }
 
-            foreach (var configurationWikiUrl in configuration.GeofencingConfigurations
+            foreach (var geozoneCollection in configuration.GeofencingConfigurations
                                                               .Select(x=>x.GeozoneCollection)
                                                               .Where(x=>!string.IsNullOrEmpty(x.WikiUrl)))
             {
-                configurationWikiUrl.WikiUrl = WikiUrlAdapter.Change(configurationWikiUrl.WikiUrl, configuration.FmType);
+                geozoneCollection.WikiUrl = WikiUrlAdapter.Change(geozoneCollection.WikiUrl, configuration.FmType);
             }
         }
 
@@ -274,7 +274,7 @@ namespace Configuration.Generator
                     stream.Seek(0, SeekOrigin.Begin);
                     hardwareDocStream.Seek(0, SeekOrigin.Begin);
 
-                    var existingConfigVersionsOneByOne = _configurationVariationGenerator.GenerateConfigurationVariations(
+                    var familyConfigurations = _configurationVariationGenerator.GenerateConfigurationVariations(
                         stream,
                         hardwareDocStream,
                         _configurationSettings.ConfiguratorVersion,
@@ -282,8 +282,8 @@ namespace Configuration.Generator
                         true,
                         allowUnauthorizedSpecs).ToList();
 
-                    family.Configurations = existingConfigVersionsOneByOne;
-                    Log.Info($"{family.Settings.FamilyName} Configuration variations generated: {existingConfigVersionsOneByOne.Count}");
+                    family.Configurations = familyConfigurations;
+                    Log.Info($"{family.Settings.FamilyName} Configuration variations generated: {familyConfigurations.Count}");
                 }
 
                 _configurationFamilyCreator.SetFamilyHardwareTypes(family);
