@@ -117,9 +117,9 @@ namespace Configuration.Generator
             }
         }
 
-        private void AddAddOnFile(string addOnString, XDocument addOnFileContent, FamilyAddOnType type)
+        private void AddAddOnFile(string fileName, XDocument addOnFileContent, FamilyAddOnType type)
         {
-            if (!int.TryParse(addOnString, out var id))
+            if (!int.TryParse(fileName, out var id))
             {
                 return;
             }

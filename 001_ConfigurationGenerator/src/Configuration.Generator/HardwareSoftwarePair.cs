@@ -7,9 +7,9 @@ namespace Configuration.Generator
         public string HardwareVersion { get; set; }
         public ISoftware Software { get; set; }
 
-        public HardwareSoftwarePair(string hardware, ISoftware software)
+        public HardwareSoftwarePair(string hardwareVersion, ISoftware software)
         {
-            HardwareVersion = hardware;
+            HardwareVersion = hardwareVersion;
             this.Software = software;
         }
 

@@ -9,12 +9,12 @@ namespace Configuration.Generator.Extensions
         public static System.Collections.Generic.ICollection<T[]> Split<T>(this IEnumerable<T> enumerable, int chunkSize)
         {
             var array = enumerable.ToArray();
-            var divider = (array.Length + chunkSize - 1) / chunkSize;
+            var chunkCount = (array.Length + chunkSize - 1) / chunkSize;
 
             var splitted = new Collection<T[]>();
 
             var count = 0;
-            for (var i = 0; i < divider; i++)
+            for (var i = 0; i < chunkCount; i++)
             {
                 var partArray = new T[System.Math.Min(chunkSize, array.Length - count)];
                 for (var j = 0; j < partArray.Length; j++)

@@ -29,10 +29,10 @@ namespace Configuration.Generator.Factories
                 var hardwareVersionPattern = _configurationElementFactory.ParseAttributeStrict(hardwareElement, "Version");
                 var hardwareVersions = _hardwareVersionInterpreter.ParseHardwareVersions(hardwareVersionPattern);
 
-                var extProperty = _configurationElementFactory.ParseAttributeLoose(hardwareElement, "Extends");
-                if(extProperty != null && hardwareVersions.Contains(extProperty))
+                var extendsVersion = _configurationElementFactory.ParseAttributeLoose(hardwareElement, "Extends");
+                if(extendsVersion != null && hardwareVersions.Contains(extendsVersion))
                 {
-                    throw new InvalidConfigurationException($"Hardware version '{hardwareVersionPattern}' contains the extend version '{extProperty}'.");
+                    throw new InvalidConfigurationException($"Hardware version '{hardwareVersionPattern}' contains the extend version '{extendsVersion}'.");
                 }
 
                 //Add
@@ -52,7 +52,7 @@ namespace Configuration.Generator.Factories
                 {
                     FullVersion = hardwareVersionPattern,
                     Specs = specs,
-                    Extends = extProperty,
+                    Extends = extendsVersion,
                     ParentSoftware = parentSoftware,
                     Versions = hardwareVersions,
                     Exp = exp,

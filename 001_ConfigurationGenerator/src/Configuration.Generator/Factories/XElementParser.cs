@@ -48,14 +48,14 @@ namespace Configuration.Generator.Factories
 
         public int ParseIntStrict(XElement element, string attributeName)
         {
-            var idAttribute = (string)element.Attribute(attributeName) ?? throw new InvalidConfigurationException("Attribute '" + attributeName + "' is not specified for the element.", element);
+            var attributeValue = (string)element.Attribute(attributeName) ?? throw new InvalidConfigurationException("Attribute '" + attributeName + "' is not specified for the element.", element);
 
-            if (!int.TryParse(idAttribute, out var id))
+            if (!int.TryParse(attributeValue, out var value))
             {
                 throw new InvalidConfigurationException($"Failed to parse '{attributeName}' int attribute.", element);
             }
 
-            return id;
+            return value;
         }
 
         public string ParseAttributeLoose(XElement element, string attribute)
