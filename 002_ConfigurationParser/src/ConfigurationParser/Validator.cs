@@ -65,7 +65,7 @@ namespace ConfigurationParser
             try
             {
                 var deserializedObject = Serializer.DeserializeFromFile(objType, filePath);
-                var originalLines = File.ReadAllLines(filePath).ToArray();
+                var originalLines = File.ReadAllLines(filePath);
                 var serializedLines = Serializer.Serialize(objType, deserializedObject).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
                 
                 GetReferences(deserializedObject, filePath.ToUpperInvariant().Contains("FMB640") ? "FMB640" : "FMB", filePath);
@@ -578,11 +578,11 @@ namespace ConfigurationParser
                     case Bluetooth bluetooth:
                         GetReferencesFromBluetooth(bluetooth, deviceType, fileName);
                         break;
-                    case IO i:
-                        GetReferencesFromIo(i, deviceType, fileName);
+                    case IO io:
+                        GetReferencesFromIo(io, deviceType, fileName);
                         break;
-                    case Column c:
-                        GetReferencesFromColumn(c, deviceType, fileName);
+                    case Column column:
+                        GetReferencesFromColumn(column, deviceType, fileName);
                         break;
 
                     case Rules rules:
@@ -726,7 +726,7 @@ namespace ConfigurationParser
 
             lines1No = initialLines1No;
             lines2No = initialLines2No;
-            _reportWriter.WriteError(initialLines1No, line1, line2, GetErrorPlaceholders(line1, line2));
+            _reportWriter.WriteError(initialLines1No, line1, line2, GetDiffIndexes(line1, line2));
         }
 
         private string GetBlockOfLines(string[] allLines, string searchTerm, ref int lineNo, int lastLineNo)
@@ -827,10 +827,10 @@ namespace ConfigurationParser
                 if (Regex.IsMatch(line, SelfClosingTagRegex))
                     return line;
 
-                var newLinematch = Regex.Match(line, OpeningTagRegex);
-                if (newLinematch.Success)
+                var openingTagMatch = Regex.Match(line, OpeningTagRegex);
+                if (openingTagMatch.Success)
                 {
-                    endOfMultiLine = string.Format(ClosingTagRegexFormat, newLinematch.Groups[1]);
+                    endOfMultiLine = string.Format(ClosingTagRegexFormat, openingTagMatch.Groups[1]);
 
                     if (!Regex.IsMatch(line, endOfMultiLine))
                     {
@@ -858,38 +858,38 @@ namespace ConfigurationParser
 
             if (CompareWithoutIndentation(line1, line2))
             {
-                _reportWriter.WriteHint(lineNo, line1, line2, GetErrorPlaceholders(line1, line2));
+                _reportWriter.WriteHint(lineNo, line1, line2, GetDiffIndexes(line1, line2));
                 return true;
             }
 
             if (CompareWithOrderedAttributes(line1, line2))
             {
-                _reportWriter.WriteWarning(lineNo, line1, line2, GetErrorPlaceholders(line1, line2));
+                _reportWriter.WriteWarning(lineNo, line1, line2, GetDiffIndexes(line1, line2));
                 return true;
             }
 
             if (HasASeparateClosingTag(ref line1, line2, file1, ref file1LineNo))
             {
-                _reportWriter.WriteHint(lineNo, line1, line2, GetErrorPlaceholders(line1, line2));
+                _reportWriter.WriteHint(lineNo, line1, line2, GetDiffIndexes(line1, line2));
                 return true;
             }
 
             return false;
         }
 
-        private List<int> GetErrorPlaceholders(string line1, string line2)
+        private List<int> GetDiffIndexes(string line1, string line2)
         {
             if (line1.Length > line2.Length)
                 line2 = line2.PadRight(line1.Length);
             if (line2.Length > line1.Length)
                 line1 = line1.PadRight(line2.Length);
 
-            var arr = line1.Zip(line2, (c1, c2) => !c1.Equals(c2)).ToArray();
+            var differs = line1.Zip(line2, (c1, c2) => !c1.Equals(c2)).ToArray();
 
             var errorIndexList = new List<int>();
-            for (var i = 0; i < arr.Length; i++)
+            for (var i = 0; i < differs.Length; i++)
             {
-                if (arr[i])
+                if (differs[i])
                     errorIndexList.Add(i);
             }
 
