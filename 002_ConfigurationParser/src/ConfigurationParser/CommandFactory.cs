@@ -20,9 +20,7 @@ namespace ConfigurationParser
         {
             var validator = new Validator(_reportWriter, _hardwareVersionInterpreter);
             var directoryRunner = new DirectoryRunner(_reportWriter, validator);
-            var command = new CheckConfigurationCommand(_reportWriter, directoryRunner);
-            
-            return command;
+            return new CheckConfigurationCommand(_reportWriter, directoryRunner);
         }
     }
 }

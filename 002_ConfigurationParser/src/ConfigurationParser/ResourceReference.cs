@@ -41,8 +41,7 @@ namespace ConfigurationParser
         public bool Equals(ResourceReference other)
         {
             if (other == null) return false;
-            var tuple = (other.Name, other.Type);
-            return tuple.Equals((Name, Type));
+            return (other.Name, other.Type).Equals((Name, Type));
         }
 
         /// <summary>
