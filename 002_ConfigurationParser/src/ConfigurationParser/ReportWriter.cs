@@ -71,50 +71,43 @@ namespace ConfigurationParser
 
         public void WriteAll()
         {
-            try
+            if (!_writeToFile) return;
+
+            if (_logHint)
             {
-                if (!_writeToFile) return;
-
-                if (_logHint)
+                using (var sw = new StreamWriter(Path.Combine(_reportPath, "hints.html"), false, Encoding.UTF8))
                 {
-                    using (var sw = new StreamWriter(Path.Combine(_reportPath, "hints.html"), false, Encoding.UTF8))
-                    {
-                        sw.WriteLine(_hintReportLines);
-                        sw.Close();
-                    }
-                }
-
-                if (_logWarning)
-                {
-                    using (var sw = new StreamWriter(Path.Combine(_reportPath, "warnings.html"), false, Encoding.UTF8))
-                    {
-                        sw.WriteLine(_warningReportLines);
-                        sw.Close();
-                    }
-                }
-
-                if (_logError)
-                {
-                    if (_tableData.Length > 0)
-                    {
-                        _errorReportLines.AppendLine("<table border=\"1px\" cellspacing=\"0\">");
-                        _errorReportLines.AppendLine("<tr>" + "<th>Line" + "<th>Original" + "</th>" +
-                                                     "<th>Formatted" + "</th>" + "</tr>");
-                        _errorReportLines.Append(_tableData);
-                        _errorReportLines.AppendLine("</table>");
-                        _tableData.Clear();
-                    }
-
-                    using (var sw = new StreamWriter(Path.Combine(_reportPath, "errors.html"), false, Encoding.UTF8))
-                    {
-                        sw.WriteLine(_errorReportLines);
-                        sw.Close();
-                    }
+                    sw.WriteLine(_hintReportLines);
+                    sw.Close();
                 }
             }
-            catch
+
+            if (_logWarning)
             {
-                throw;
+                using (var sw = new StreamWriter(Path.Combine(_reportPath, "warnings.html"), false, Encoding.UTF8))
+                {
+                    sw.WriteLine(_warningReportLines);
+                    sw.Close();
+                }
+            }
+
+            if (_logError)
+            {
+                if (_tableData.Length > 0)
+                {
+                    _errorReportLines.AppendLine("<table border=\"1px\" cellspacing=\"0\">");
+                    _errorReportLines.AppendLine("<tr>" + "<th>Line" + "<th>Original" + "</th>" +
+                                                 "<th>Formatted" + "</th>" + "</tr>");
+                    _errorReportLines.Append(_tableData);
+                    _errorReportLines.AppendLine("</table>");
+                    _tableData.Clear();
+                }
+
+                using (var sw = new StreamWriter(Path.Combine(_reportPath, "errors.html"), false, Encoding.UTF8))
+                {
+                    sw.WriteLine(_errorReportLines);
+                    sw.Close();
+                }
             }
         }
 
