@@ -1,6 +1,7 @@
 using System;
 using SerialPortWrapper;
 using Teltonika.Functional;
+using UI.Core.Helpers.Enums;
 
 namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
 {
@@ -20,16 +21,16 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
 
             var int16ByteToValueConverter = ByteToValueConverterFactory.Default.Get<short>();
 
-            var shortBytes = new byte[2];
-            Buffer.BlockCopy(response.Payload, 0, shortBytes, 0, 2);
-            var receivedShort = (short)int16ByteToValueConverter.Convert(shortBytes);
+            var parameterIdBytes = new byte[2];
+            Buffer.BlockCopy(response.Payload, 0, parameterIdBytes, 0, 2);
+            var receivedParameterId = (short)int16ByteToValueConverter.Convert(parameterIdBytes);
 
-            const short expectedShort = 784;
+            const short expectedParameterId = (short)DeviceStatusParameterId.StatusTransferProtocolFeatures;
 
-            if (receivedShort != expectedShort)
+            if (receivedParameterId != expectedParameterId)
             {
                 return Result.Fail<long>(
-                    GetErrorMessage($"Incorrect parameter received. Expected 'Status Transfer Protocol Features', received (Id): {receivedShort}"));
+                    GetErrorMessage($"Incorrect parameter received. Expected 'Status Transfer Protocol Features', received (Id): {receivedParameterId}"));
             }
 
             var dataType = response.Payload[2];

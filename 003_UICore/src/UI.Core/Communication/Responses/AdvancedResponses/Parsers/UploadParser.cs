@@ -27,49 +27,49 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
 
             var int16ByteToValueConverter = ByteToValueConverterFactory.Default.Get<short>();
 
-            var k = 0;
+            var offset = 0;
 
-            var shortBytes = new byte[2];
-            Buffer.BlockCopy(_advancedResponse.Payload, 0, shortBytes, 0, 2);
-            var receivedShort = (short)int16ByteToValueConverter.Convert(shortBytes);
+            var answerTypeIdBytes = new byte[2];
+            Buffer.BlockCopy(_advancedResponse.Payload, 0, answerTypeIdBytes, 0, 2);
+            var receivedAnswerTypeId = (short)int16ByteToValueConverter.Convert(answerTypeIdBytes);
 
-            const short expectedShort = 1;
+            const short answerTypeId = 1;
 
-            if (receivedShort != expectedShort)
+            if (receivedAnswerTypeId != answerTypeId)
             {
                 return Result.Fail<byte>(
-                    GetErrorMessage($"Incorrect parameter received. Expected 'answer type', received (Id): {receivedShort}"));
+                    GetErrorMessage($"Incorrect parameter received. Expected 'answer type', received (Id): {receivedAnswerTypeId}"));
             }
 
-            k += 3;
+            offset += 3;
 
-            var anwswerTypeReceived = _advancedResponse.Payload[k];
+            var answerTypeReceived = _advancedResponse.Payload[offset];
 
             const byte expectedAnswerTypeByteValue = 0x1;
 
-            if (anwswerTypeReceived != expectedAnswerTypeByteValue)
+            if (answerTypeReceived != expectedAnswerTypeByteValue)
             {
                 return Result.Fail<byte>(
-                    GetErrorMessage($"Incorrect answer type value. Expected: {expectedAnswerTypeByteValue}, received: {anwswerTypeReceived}"));
+                    GetErrorMessage($"Incorrect answer type value. Expected: {expectedAnswerTypeByteValue}, received: {answerTypeReceived}"));
             }
 
-            k += 1;
+            offset += 1;
 
-            var shortBytes2 = new byte[2];
-            Buffer.BlockCopy(_advancedResponse.Payload, k, shortBytes2, 0, 2);
-            var receivedShort2 = (short)int16ByteToValueConverter.Convert(shortBytes2);
+            var returnCodeIdBytes = new byte[2];
+            Buffer.BlockCopy(_advancedResponse.Payload, offset, returnCodeIdBytes, 0, 2);
+            var receivedReturnCodeId = (short)int16ByteToValueConverter.Convert(returnCodeIdBytes);
 
-            const short expectedShort2 = 2;
+            const short returnCodeId = FileManagementResponse.ReturnCode;
 
-            if (receivedShort2 != expectedShort2)
+            if (receivedReturnCodeId != returnCodeId)
             {
                 return Result.Fail<byte>(
-                    GetErrorMessage($"Incorrect parameter received. Expected 'return code', received (Id): {receivedShort2}"));
+                    GetErrorMessage($"Incorrect parameter received. Expected 'return code', received (Id): {receivedReturnCodeId}"));
             }
 
-            k += 3;
+            offset += 3;
 
-            var returnCode = _advancedResponse.Payload[k];
+            var returnCode = _advancedResponse.Payload[offset];
             
             if (returnCode != 0)
             {
@@ -77,37 +77,37 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
                     GetErrorMessage(GetReturnCodeValueIfError(returnCode)));
             }
 
-            k += 1;
+            offset += 1;
 
-            var shortBytes3 = new byte[2];
-            Buffer.BlockCopy(_advancedResponse.Payload, k, shortBytes3, 0, 2);
-            var receivedShort3 = (short)int16ByteToValueConverter.Convert(shortBytes3);
+            var packetsBeforeAckIdBytes = new byte[2];
+            Buffer.BlockCopy(_advancedResponse.Payload, offset, packetsBeforeAckIdBytes, 0, 2);
+            var receivedPacketsBeforeAckId = (short)int16ByteToValueConverter.Convert(packetsBeforeAckIdBytes);
 
-            const short expectedShort3 = 3;
+            const short packetsBeforeAckId = 3;
 
-            if (receivedShort3 != expectedShort3)
+            if (receivedPacketsBeforeAckId != packetsBeforeAckId)
             {
                 return Result.Fail<byte>(
-                    $"Incorrect parameter received. Expected 'number of frames before ACK', received (Id): {receivedShort3}");
+                    $"Incorrect parameter received. Expected 'number of frames before ACK', received (Id): {receivedPacketsBeforeAckId}");
             }
 
-            k += 3;
+            offset += 3;
 
-            var result = _advancedResponse.Payload[k];
+            var result = _advancedResponse.Payload[offset];
 
             return Result.Ok(result);
         }
 
         private string GetReturnCodeValueIfError(short returnCode)
         {
-            const short any = 0x1;
+            const short generalError = 0x1;
             const short fileAlreadyExists = 0x2;
             const short invalidParameters = 0x5;
             const short notEnoughSpace = 0x6;
 
             switch (returnCode)
             {
-                case any:
+                case generalError:
                     return "General error. Sent if there is not enough information to describe error.";
                 case fileAlreadyExists:
                     return "File already exists. Delete old file before sending new one";
