@@ -24,7 +24,7 @@ namespace UI.Core.EventMessenger
 
         public object MessageObject
         {
-            get { return (object)GetValue(MessageObjectProperty); }
+            get { return GetValue(MessageObjectProperty); }
             set { SetValue(MessageObjectProperty, value); }
         }
     }

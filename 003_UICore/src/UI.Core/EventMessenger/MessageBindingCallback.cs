@@ -23,7 +23,7 @@ namespace UI.Core.EventMessenger
 
         public object Callback
         {
-            get { return (object)GetValue(CallbackProperty); }
+            get { return GetValue(CallbackProperty); }
             set { SetValue(CallbackProperty, value); }
         }
     }

@@ -19,30 +19,30 @@ namespace UI.Core.Factory
             new StringDynamicProperty(uiControl.Default, uiControl.TextMinLength, uiControl.TextMaxLength) { Id = uiControl.ParameterId };
 
         public static ByteDynamicProperty CreateteByteDynamicProperty(UiControl uiControl) =>
-            new ByteDynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new ByteDynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static Int16DynamicProperty CreateteInt16DynamicProperty(UiControl uiControl) =>
-            new Int16DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new Int16DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static UInt16DynamicProperty CreateteUInt16DynamicProperty(UiControl uiControl) =>
-            new UInt16DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new UInt16DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static Int32DynamicProperty CreateteInt32DynamicProperty(UiControl uiControl) =>
-            new Int32DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new Int32DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static UInt32DynamicProperty CreateteUInt32DynamicProperty(UiControl uiControl) =>
-            new UInt32DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new UInt32DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static Int64DynamicProperty CreateteInt64DynamicProperty(UiControl uiControl) =>
-            new Int64DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new Int64DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static UInt64DynamicProperty CreateteUInt64DynamicProperty(UiControl uiControl) =>
-            new UInt64DynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new UInt64DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static FloatDynamicProperty CreateteFloatDynamicProperty(UiControl uiControl) =>
-            new FloatDynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new FloatDynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
         public static DoubleDynamicProperty CreateteDoubleynamicProperty(UiControl uiControl) =>
-            new DoubleDynamicProperty((object)uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
+            new DoubleDynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
     }
 }

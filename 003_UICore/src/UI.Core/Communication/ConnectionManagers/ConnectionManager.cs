@@ -144,12 +144,12 @@ namespace UI.Core.Communication.ConnectionManagers
 					Log.Error("Invalid uart boot mode status response received " + result.Value.Text);
 					return Result.Fail<UartBootModeStatusType>("Invalid uart boot mode status response received " + result.Value.Text);
 				}
-				if (!Enum.TryParse(result.Value.Text.Substring(command.ResponseBase.Length, command.ValueLength), out UartBootModeStatusType res))
+				if (!Enum.TryParse(result.Value.Text.Substring(command.ResponseBase.Length, command.ValueLength), out UartBootModeStatusType status))
 				{
 					Log.Error("Invalid uart boot mode status response received " + result.Value.Text);
 					return Result.Fail<UartBootModeStatusType>("Invalid uart boot mode status response received " + result.Value.Text);
 				}
-				return Result.Ok((UartBootModeStatusType)res);
+				return Result.Ok(status);
 			}
 			finally
 			{
@@ -1014,7 +1014,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			=> response
 			.ToResult()
 			.OnSuccess(SetParametersResponse.GetResponseValues)
-			.OnSuccess((List<ResponseValue> responsevalues) => (object)responsevalues.FirstOrDefault().Value)
+			.OnSuccess((List<ResponseValue> responsevalues) => responsevalues.FirstOrDefault().Value)
 			.OnSuccess((value) => int.Parse(value.ToString()));
 
 		internal static Maybe<SimOperationInfo> GetSimInfo(Response response)
@@ -1042,7 +1042,7 @@ namespace UI.Core.Communication.ConnectionManagers
 				return Result.Fail<int>("No response");
 			}
 
-			string valueStr = ((object)responseValuesValue[0].Value)?.ToString();
+			string valueStr = responseValuesValue[0].Value?.ToString();
 			if (valueStr == null || !int.TryParse(valueStr, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value))
 			{
 				return Result.Fail<int>("No response");
@@ -1567,8 +1567,8 @@ namespace UI.Core.Communication.ConnectionManagers
 					return Result.Fail("File uploading was cancelled");
 				}
 
-				var currentPacket = IPAddress.HostToNetworkOrder((int)packetNumber);
-				Messenger.Instance.Send(new CertificateUploadingChunkEventArgs((int)packetNumber, (int)uploadInfo.ExpectedDataPackets));
+				var currentPacket = IPAddress.HostToNetworkOrder(packetNumber);
+				Messenger.Instance.Send(new CertificateUploadingChunkEventArgs(packetNumber, (int)uploadInfo.ExpectedDataPackets));
 
 				if (packetNumber != uploadInfo.ExpectedDataPackets && packetNumber % packetsBeforeAck != 0)
 				{

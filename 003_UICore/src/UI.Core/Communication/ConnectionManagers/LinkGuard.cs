@@ -52,7 +52,7 @@ namespace UI.Core.Communication.ConnectionManagers
         /// </summary>
         private void Release()
         {
-            var link = Exchange(ref _link, null);
+            Exchange(ref _link, null);
             var semaphore = Exchange(ref _semaphore, null);
             semaphore?.Release();
         }
