@@ -17,21 +17,18 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
 
             if (response.PayloadLength is 0)
             {
-                var noProgramNumberResponse = new ProgramNumberResponse(ProgramNumberState.CanBusNotConnected, null);
-                return Result.Ok(noProgramNumberResponse);
+                return Result.Ok(new ProgramNumberResponse(ProgramNumberState.CanBusNotConnected, null));
             }
 
             if (response.PayloadLength is 1)
             {
                 if (response.Payload[0] is 1)
                 {
-                    var autoScanStarted = new ProgramNumberResponse(ProgramNumberState.AutoScanStarted, null);
-                    return Result.Ok(autoScanStarted);
+                    return Result.Ok(new ProgramNumberResponse(ProgramNumberState.AutoScanStarted, null));
                 }
                 if (response.Payload[0] is 2)
                 {
-                    var autoScanInProgress = new ProgramNumberResponse(ProgramNumberState.AutoScanInProgress, null);
-                    return Result.Ok(autoScanInProgress);
+                    return Result.Ok(new ProgramNumberResponse(ProgramNumberState.AutoScanInProgress, null));
                 }
             }
             
@@ -42,15 +39,13 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
 
                 if (programNumbers.All(x => x.Equals(0xFFFF)))
                 {
-                    var timeout = new ProgramNumberResponse(ProgramNumberState.Timeout, null);
-                    return Result.Ok(timeout);
+                    return Result.Ok(new ProgramNumberResponse(ProgramNumberState.Timeout, null));
                 }
 
                 const int timeoutId = 0xFFFF;
                 programNumbers.RemoveAll(x => x == timeoutId);
 
-                var response1 = new ProgramNumberResponse(ProgramNumberState.Complete, programNumbers);
-                return Result.Ok(response1);
+                return Result.Ok(new ProgramNumberResponse(ProgramNumberState.Complete, programNumbers));
             }
             catch (Exception e)
             {
