@@ -10,9 +10,9 @@ namespace UI.Core.EventMessenger
 
         private static void OnMessageObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is Message messageInstence)
+            if (d is Message message)
             {
-                messageInstence.MessageObjectChanged(e);
+                message.MessageObjectChanged(e);
             }
         }
 

@@ -138,19 +138,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
                     var minValue = uiControl.Min.Equals(decimal.MinValue) ? (byte)0 : (byte)uiControl.Min;
-                    byteDynamicProperty.MinValue = minValue > (byte)min2 ? minValue : (byte)min2;
+                    byteDynamicProperty.MinValue = minValue > (byte)linkedMin ? minValue : (byte)linkedMin;
                 });
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? byte.MaxValue : (byte)uiControl.Max;
-                    byteDynamicProperty.MaxValue = maxValue < (byte)max2 ? maxValue : (byte)max2;
+                    byteDynamicProperty.MaxValue = maxValue < (byte)linkedMax ? maxValue : (byte)linkedMax;
 				});
             }
 
@@ -167,19 +167,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
                     var minValue = uiControl.Min.Equals(decimal.MinValue) ? short.MinValue : (short)uiControl.Min;
-                    int16DynamicProperty.MinValue = minValue > (short)min2 ? minValue : (short)min2;
+                    int16DynamicProperty.MinValue = minValue > (short)linkedMin ? minValue : (short)linkedMin;
                 });
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? short.MaxValue : (short)uiControl.Max;
-                    int16DynamicProperty.MaxValue = maxValue < (short)max2 ? maxValue : (short)max2;
+                    int16DynamicProperty.MaxValue = maxValue < (short)linkedMax ? maxValue : (short)linkedMax;
 				});
             }
 
@@ -196,19 +196,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? ushort.MinValue : (ushort)uiControl.Min;
-                    uint16DynamicProperty.MinValue = minValue > (ushort)min2 ? minValue : (ushort)min2;
+                    uint16DynamicProperty.MinValue = minValue > (ushort)linkedMin ? minValue : (ushort)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? ushort.MaxValue : (ushort)uiControl.Max;
-                    uint16DynamicProperty.MaxValue = maxValue < (ushort)max2 ? maxValue : (ushort)max2;
+                    uint16DynamicProperty.MaxValue = maxValue < (ushort)linkedMax ? maxValue : (ushort)linkedMax;
 				});
             }
 
@@ -225,19 +225,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? int.MinValue : (int)uiControl.Min;
-                    int32DynamicProperty.MinValue = minValue > (int)min2 ? minValue : (int)min2;
+                    int32DynamicProperty.MinValue = minValue > (int)linkedMin ? minValue : (int)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? int.MaxValue : (int)uiControl.Max;
-                    int32DynamicProperty.MaxValue = maxValue < (int)max2 ? maxValue : (int)max2;
+                    int32DynamicProperty.MaxValue = maxValue < (int)linkedMax ? maxValue : (int)linkedMax;
 				});
             }
 
@@ -254,19 +254,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? uint.MinValue : (uint)uiControl.Min;
-                    uint32DynamicProperty.MinValue = minValue > (uint)min2 ? minValue : (uint)min2;
+                    uint32DynamicProperty.MinValue = minValue > (uint)linkedMin ? minValue : (uint)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? uint.MaxValue : (uint)uiControl.Max;
-                    uint32DynamicProperty.MaxValue = maxValue < (uint)max2 ? maxValue : (uint)max2;
+                    uint32DynamicProperty.MaxValue = maxValue < (uint)linkedMax ? maxValue : (uint)linkedMax;
 				});
             }
 
@@ -283,19 +283,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? long.MinValue : (long)uiControl.Min;
-                    int64DynamicProperty.MinValue = minValue > (long)min2 ? minValue : (long)min2;
+                    int64DynamicProperty.MinValue = minValue > (long)linkedMin ? minValue : (long)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? long.MaxValue : (long)uiControl.Max;
-                    int64DynamicProperty.MaxValue = maxValue < (long)max2 ? maxValue : (long)max2;
+                    int64DynamicProperty.MaxValue = maxValue < (long)linkedMax ? maxValue : (long)linkedMax;
 				});
             }
 
@@ -312,19 +312,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? ulong.MinValue : (ulong)uiControl.Min;
-                    uint64DynamicProperty.MinValue = minValue > (ulong)min2 ? minValue : (ulong)min2;
+                    uint64DynamicProperty.MinValue = minValue > (ulong)linkedMin ? minValue : (ulong)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? ulong.MaxValue : (ulong)uiControl.Max;
-                    uint64DynamicProperty.MaxValue = maxValue < (ulong)max2 ? maxValue : (ulong)max2;
+                    uint64DynamicProperty.MaxValue = maxValue < (ulong)linkedMax ? maxValue : (ulong)linkedMax;
 				});
             }
 
@@ -341,19 +341,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                var minValue = uiControl.Min.Equals(decimal.MinValue) ? float.MinValue : (float)uiControl.Min;
-                    floatDynamicProperty.MinValue = minValue > (float)min2 ? minValue : (float)min2;
+                    floatDynamicProperty.MinValue = minValue > (float)linkedMin ? minValue : (float)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                var maxValue = uiControl.Max.Equals(decimal.MaxValue) ? float.MaxValue : (float)uiControl.Max;
-                    floatDynamicProperty.MaxValue = maxValue < (float)max2 ? maxValue : (float)max2;
+                    floatDynamicProperty.MaxValue = maxValue < (float)linkedMax ? maxValue : (float)linkedMax;
 				});
             }
 
@@ -370,19 +370,19 @@ namespace UI.Core.Factory
 
             if (uiControl.MinId != 0)
             {
-                AddPendingDependency(uiControl.MinId, min2 =>
+                AddPendingDependency(uiControl.MinId, linkedMin =>
                 {
 	                double minValue = (double)uiControl.Min;
-                    doubleDynamicProperty.MinValue = minValue > (double)min2 ? minValue : (double)min2;
+                    doubleDynamicProperty.MinValue = minValue > (double)linkedMin ? minValue : (double)linkedMin;
 				});
             }
 
             if (uiControl.MaxId != 0)
             {
-                AddPendingDependency(uiControl.MaxId, max2 =>
+                AddPendingDependency(uiControl.MaxId, linkedMax =>
                 {
 	                double maxValue = (double)uiControl.Max;
-                    doubleDynamicProperty.MaxValue = maxValue < (double)max2 ? maxValue : (double)max2;
+                    doubleDynamicProperty.MaxValue = maxValue < (double)linkedMax ? maxValue : (double)linkedMax;
 				});
             }
 
@@ -448,19 +448,19 @@ namespace UI.Core.Factory
             }
             finally
             {
-                var remarkKey = new List<int>();
+                var attachedIds = new List<int>();
                 foreach (var action in _dependencies)
                 {
                     if (DynamicProperties[action.Key] is DynamicPropertyBase dynamicProperty)
                     {
                         dynamicProperty.AddDependency(action.Value);
-                        remarkKey.Add(action.Key);
+                        attachedIds.Add(action.Key);
                     }
                 }
 
-                foreach (var rk in remarkKey)
+                foreach (var id in attachedIds)
                 {
-                    _dependencies.Remove(rk);
+                    _dependencies.Remove(id);
                 }
             }
         }

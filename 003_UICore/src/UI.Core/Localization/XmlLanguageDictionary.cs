@@ -237,10 +237,10 @@ namespace UI.Core.Localization
             }
         }
 
-        private object TranslateControl(string uid0, string vid, object defaultValue, Type type)
+        private object TranslateControl(string uid, string vid, object defaultValue, Type type)
         {
 
-            if (!_controlsHashtable.TryGetValue(uid0, out var matchedControl))
+            if (!_controlsHashtable.TryGetValue(uid, out var matchedControl))
                 return defaultValue;
 
             if(matchedControl == null)

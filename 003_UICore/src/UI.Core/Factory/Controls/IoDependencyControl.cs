@@ -59,12 +59,12 @@ namespace UI.Core.Factory.Controls
                     CollectionConfiguration = ioDependencyModeCollectionConfiguration
                 };
 
-                var depConrol = ComboBoxControl.Create(ioDependencyMode);
+                var dependencyModeControl = ComboBoxControl.Create(ioDependencyMode);
 
                 var ioItem = new IoDependencyItem
                 {
                     IoProperty = ioPropertyControl,
-                    IoDependencyMode = depConrol
+                    IoDependencyMode = dependencyModeControl
                 };
 
                 Items.Add(ioItem);

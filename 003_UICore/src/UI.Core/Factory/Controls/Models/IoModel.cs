@@ -12,7 +12,7 @@ namespace UI.Core.Factory.Controls.Models
         private string _name;
         private bool _showUnits;
         private bool _showValues;
-        private bool _showProproty;
+        private bool _showPriority;
         private bool _showLevels;
         private bool _showEvent;
         private bool _showOperand;
@@ -36,7 +36,7 @@ namespace UI.Core.Factory.Controls.Models
         public string Name { get => _name; set => SetProperty(ref _name, value); }
         public bool ShowUnits { get => _showUnits; set => SetProperty(ref _showUnits, value); }
         public bool ShowValues { get => _showValues; set => SetProperty(ref _showValues, value); }
-        public bool ShowPriority { get => _showProproty; set => SetProperty(ref _showProproty, value); }
+        public bool ShowPriority { get => _showPriority; set => SetProperty(ref _showPriority, value); }
         public bool ShowLevels { get => _showLevels; set => SetProperty(ref _showLevels, value); }
         public bool ShowEvent { get => _showEvent; set => SetProperty(ref _showEvent, value); }
         public bool ShowOperand { get => _showOperand; set => SetProperty(ref _showOperand, value); }
