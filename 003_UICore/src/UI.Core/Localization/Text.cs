@@ -29,9 +29,7 @@ namespace UI.Core.Localization
             {
                 if (string.IsNullOrEmpty(Hardware))
                 {
-                    ICollection<string> tmp = new List<string>();
-
-                    return tmp;
+                    return new List<string>();
                 }
 
                 return _hardwareVersionInterpreter.ParseHardwareVersions(Hardware);

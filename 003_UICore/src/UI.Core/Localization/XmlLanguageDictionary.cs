@@ -227,9 +227,7 @@ namespace UI.Core.Localization
 
             try
             {
-                var result = ReplaceTooltip(target.ToString(), parameters);
-
-                return result;
+                return ReplaceTooltip(target.ToString(), parameters);
             }
             catch (Exception)
             {

@@ -1880,9 +1880,7 @@ namespace UI.Core.Communication.ConnectionManagers
 			}
 
 			var advancedResponse = advancedResponseResult.Value;
-			var result = LogInListResponseHandler.HandleResponse(advancedResponse);
-			
-			return result;
+			return LogInListResponseHandler.HandleResponse(advancedResponse);
 		}
 
 		public async Task<Result> ExitBlueNrgTranspMode(CancellationToken cancellationToken)

@@ -119,8 +119,7 @@ namespace UI.Core.Communication.Models
 
         private void EnabledChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            var checkEnabledBool = (byte)((DynamicPropertyBase)sender).GetValue() == 1;
-            Enabled = checkEnabledBool;
+            Enabled = (byte)((DynamicPropertyBase)sender).GetValue() == 1;
         }
     }
 }

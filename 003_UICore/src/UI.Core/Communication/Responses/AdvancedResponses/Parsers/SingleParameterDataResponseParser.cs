@@ -43,9 +43,7 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
                     GetErrorMessage($"Incorrect data type. Expected {expectedDataType}, received (Id): {dataType}"));
             }
 
-            var data = response.Payload.ToInt64(3);
-
-            return Result.Ok(data);
+            return Result.Ok(response.Payload.ToInt64(3));
         }
 
         private static string GetErrorMessage(string error)

@@ -93,9 +93,7 @@ namespace UI.Core.Communication.Responses.AdvancedResponses.Parsers
 
             offset += 3;
 
-            var result = _advancedResponse.Payload[offset];
-
-            return Result.Ok(result);
+            return Result.Ok(_advancedResponse.Payload[offset]);
         }
 
         private string GetReturnCodeValueIfError(short returnCode)
