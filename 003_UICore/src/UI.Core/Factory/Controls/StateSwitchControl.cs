@@ -88,9 +88,9 @@ namespace UI.Core.Factory.Controls
         public static StateSwitchControl Create(UiControl uiControl, bool isTableControl = false)
         {
             var property = PropertyVault.Default.GenerateProperty(uiControl);
-            var avaliableSelections = GetAvailableSelections(uiControl);
+            var availableSelections = GetAvailableSelections(uiControl);
 
-            var stateSwitch = new StateSwitchControl(property, avaliableSelections, isTableControl ? uiControl.CollectionConfiguration.CollectionItems.Count : 2)
+            var stateSwitch = new StateSwitchControl(property, availableSelections, isTableControl ? uiControl.CollectionConfiguration.CollectionItems.Count : 2)
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -105,9 +105,9 @@ namespace UI.Core.Factory.Controls
         public static StateSwitchControl CreateIo(UiControl uiControl, int buttonsInRow, Action<object> onItemMouseUpPredicate = null)
         {
             var property = PropertyVault.Default.GenerateProperty(uiControl);
-            var avaliableSelections = GetAvailableSelections(uiControl);
+            var availableSelections = GetAvailableSelections(uiControl);
 
-            var stateSwitch = new StateSwitchControl(property, avaliableSelections, buttonsInRow)
+            var stateSwitch = new StateSwitchControl(property, availableSelections, buttonsInRow)
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -122,9 +122,9 @@ namespace UI.Core.Factory.Controls
         public static StateSwitchControl CreateIo(int parameterId, UiControl uiControl, object defaultValue, int buttonsInRow)
         {
             var property = PropertyVault.Default.GenerateProperty(parameterId, uiControl, defaultValue);
-            var avaliableSelections = GetAvailableSelections(parameterId, uiControl);
+            var availableSelections = GetAvailableSelections(parameterId, uiControl);
 
-            var stateSwitch = new StateSwitchControl(property, avaliableSelections, buttonsInRow)
+            var stateSwitch = new StateSwitchControl(property, availableSelections, buttonsInRow)
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -138,9 +138,9 @@ namespace UI.Core.Factory.Controls
         public static StateSwitchControl CreateGeoFencing(int parameterId, UiControl uiControl, object defaultValue)
         {
             var property = PropertyVault.Default.GenerateProperty(parameterId, uiControl, defaultValue);
-            var avaliableSelections = GetAvailableSelections(parameterId, uiControl);
+            var availableSelections = GetAvailableSelections(parameterId, uiControl);
 
-            var stateSwitch = new StateSwitchControl(property, avaliableSelections)
+            var stateSwitch = new StateSwitchControl(property, availableSelections)
             {
                 ValidationRule = uiControl.Validate,
                 Disabled = uiControl.Disabled,
@@ -153,11 +153,11 @@ namespace UI.Core.Factory.Controls
 
         private static List<SelectableDynamicPropertyBase<byte>> GetAvailableSelections(UiControl uiControl)
         {
-            List<SelectableDynamicPropertyBase<byte>> avaliableSelections = new();
+            List<SelectableDynamicPropertyBase<byte>> availableSelections = new();
 
             foreach (CollectionItem collectionItem in uiControl.CollectionConfiguration.CollectionItems.Where(x => x.Visible))
             {
-                avaliableSelections.Add(new SelectableDynamicPropertyBase<byte>(collectionItem.Text)
+                availableSelections.Add(new SelectableDynamicPropertyBase<byte>(collectionItem.Text)
                 {
                     Key = uiControl.ParameterId.ToString(CultureInfo.InvariantCulture),
                     CollectionName = uiControl.CollectionConfiguration.Name,
@@ -167,16 +167,16 @@ namespace UI.Core.Factory.Controls
                 });
             }
 
-            return avaliableSelections;
+            return availableSelections;
         }
 
         private static List<SelectableDynamicPropertyBase<byte>> GetAvailableSelections(int parameterId, UiControl uiControl)
         {
-            List<SelectableDynamicPropertyBase<byte>> avaliableSelections = new();
+            List<SelectableDynamicPropertyBase<byte>> availableSelections = new();
 
             foreach (CollectionItem collectionItem in uiControl.CollectionConfiguration.CollectionItems.Where(x => x.Visible))
             {
-                avaliableSelections.Add(new SelectableDynamicPropertyBase<byte>(collectionItem.Text)
+                availableSelections.Add(new SelectableDynamicPropertyBase<byte>(collectionItem.Text)
                 {
                     Key = parameterId.ToString(CultureInfo.InvariantCulture),
                     CollectionName = uiControl.CollectionConfiguration.Name,
@@ -184,7 +184,7 @@ namespace UI.Core.Factory.Controls
                 });
             }
 
-            return avaliableSelections;
+            return availableSelections;
         }
     }
 }
