@@ -1,8 +1,8 @@
 namespace UI.Core.Device.CurrentDeviceUpdateService.Enums
 {
-    public enum CurrentDeviceUpdateServiceCurrentState
+    public enum CurrentDeviceUpdateServiceState
     {
-        Running = 0,
-        Stopped = 1,
+        Stop = 0,
+        Run = 1,
     }
 }
