@@ -38,9 +38,9 @@ namespace Configurator.Tests
         public async Task SwitchesDoutsWorksTheTst100LockAndBindsTheIccid()
         {
             await ConnectAsync();
-            var lockType = PropertyObjectCreator.CreateteByteDynamicProperty(new UiControl { ParameterId = 1, Default = "1", Min = 0, Max = 2 });
-            var mac = PropertyObjectCreator.CreateteStringDynamicProperty(new UiControl { ParameterId = 2, Default = "AABBCCDDEEFF", TextMaxLength = 12 });
-            var enabled = PropertyObjectCreator.CreateteByteDynamicProperty(new UiControl { ParameterId = 3, Default = "1", Min = 0, Max = 1 });
+            var lockType = PropertyObjectCreator.CreateByteDynamicProperty(new UiControl { ParameterId = 1, Default = "1", Min = 0, Max = 2 });
+            var mac = PropertyObjectCreator.CreateStringDynamicProperty(new UiControl { ParameterId = 2, Default = "AABBCCDDEEFF", TextMaxLength = 12 });
+            var enabled = PropertyObjectCreator.CreateByteDynamicProperty(new UiControl { ParameterId = 3, Default = "1", Min = 0, Max = 1 });
             var tstLock = new TstLock(0, lockType, null, mac, enabled);
             tstLock.PasswordModel.CurrentPassword = "000000";
             tstLock.PasswordModel.NewPassword = "123456";

@@ -108,8 +108,8 @@ namespace Configurator.Tests
             string path = Path.GetTempFileName();
             var vault = PropertyVault.Default;
             vault.Clear();
-            vault.Add(PropertyObjectCreator.CreateteByteDynamicProperty(new UiControl { ParameterId = 101, ParameterType = "byte", Default = "0", Min = 0, Max = 1 }));
-            vault.Add(PropertyObjectCreator.CreateteStringDynamicProperty(new UiControl { ParameterId = 102, ParameterType = "string", Default = "", TextMaxLength = 20 }));
+            vault.Add(PropertyObjectCreator.CreateByteDynamicProperty(new UiControl { ParameterId = 101, ParameterType = "byte", Default = "0", Min = 0, Max = 1 }));
+            vault.Add(PropertyObjectCreator.CreateStringDynamicProperty(new UiControl { ParameterId = 102, ParameterType = "string", Default = "", TextMaxLength = 20 }));
             await Executor.OnStoreConfigurationAsyncCommand(new Dictionary<int, object> { { 101, 1 } }, None);
             await vault.UpdatePropertyVaultWithNewValues((await Executor.OnReadConfigurationAsyncCommand(None)).Value);
 

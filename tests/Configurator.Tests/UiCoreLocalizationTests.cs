@@ -39,7 +39,7 @@ namespace Configurator.Tests
         public void TranslatesParametersOptionsAndControlsForTheDeviceInUse()
         {
             var dictionary = LoadLanguage();
-            var property = PropertyObjectCreator.CreateteInt32DynamicProperty(
+            var property = PropertyObjectCreator.CreateInt32DynamicProperty(
                 new UiControl { ParameterId = 100, ParameterType = "int32", Default = "5", Min = 1, Max = 60 });
 
             Assert.Equal("Sleep timeout", dictionary.Translate(property.LocalizationKey, null, "-"));

@@ -17,11 +17,11 @@ namespace Configurator.Tests
         {
             Composition.EnsureRegistered();
             var vault = new PropertyVault();
-            vault.Add(PropertyObjectCreator.CreateteUInt16DynamicProperty(
+            vault.Add(PropertyObjectCreator.CreateUInt16DynamicProperty(
                 new UiControl { ParameterId = 100, ParameterType = "uint16", Default = "5", Min = 0, Max = 10 }));
-            vault.Add(PropertyObjectCreator.CreateteStringDynamicProperty(
+            vault.Add(PropertyObjectCreator.CreateStringDynamicProperty(
                 new UiControl { ParameterId = 101, ParameterType = "string", Default = "apn", TextMaxLength = 6 }));
-            vault.Add(PropertyObjectCreator.CreateteInt32DynamicProperty(
+            vault.Add(PropertyObjectCreator.CreateInt32DynamicProperty(
                 new UiControl { ParameterId = 138, ParameterType = "int32", Default = "0" }));
             return vault;
         }
@@ -63,7 +63,7 @@ namespace Configurator.Tests
         public async Task StringWithoutDefaultDoesNotStopResolvingChanges()
         {
             var vault = CreateVault();
-            vault.Add(PropertyObjectCreator.CreateteStringDynamicProperty(new UiControl { ParameterId = 102, ParameterType = "string" }));
+            vault.Add(PropertyObjectCreator.CreateStringDynamicProperty(new UiControl { ParameterId = 102, ParameterType = "string" }));
             await vault.UpdatePropertyVaultWithNewValues(new[] { new ResponseValue("100", "7") });
             vault.UpdateProperty(101, "web");
 

@@ -15,34 +15,34 @@ namespace UI.Core.Factory
             return property;
         }
 
-        public static StringDynamicProperty CreateteStringDynamicProperty(UiControl uiControl) =>
+        public static StringDynamicProperty CreateStringDynamicProperty(UiControl uiControl) =>
             new StringDynamicProperty(uiControl.Default, uiControl.TextMinLength, uiControl.TextMaxLength) { Id = uiControl.ParameterId };
 
-        public static ByteDynamicProperty CreateteByteDynamicProperty(UiControl uiControl) =>
+        public static ByteDynamicProperty CreateByteDynamicProperty(UiControl uiControl) =>
             new ByteDynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static Int16DynamicProperty CreateteInt16DynamicProperty(UiControl uiControl) =>
+        public static Int16DynamicProperty CreateInt16DynamicProperty(UiControl uiControl) =>
             new Int16DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static UInt16DynamicProperty CreateteUInt16DynamicProperty(UiControl uiControl) =>
+        public static UInt16DynamicProperty CreateUInt16DynamicProperty(UiControl uiControl) =>
             new UInt16DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static Int32DynamicProperty CreateteInt32DynamicProperty(UiControl uiControl) =>
+        public static Int32DynamicProperty CreateInt32DynamicProperty(UiControl uiControl) =>
             new Int32DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static UInt32DynamicProperty CreateteUInt32DynamicProperty(UiControl uiControl) =>
+        public static UInt32DynamicProperty CreateUInt32DynamicProperty(UiControl uiControl) =>
             new UInt32DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static Int64DynamicProperty CreateteInt64DynamicProperty(UiControl uiControl) =>
+        public static Int64DynamicProperty CreateInt64DynamicProperty(UiControl uiControl) =>
             new Int64DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static UInt64DynamicProperty CreateteUInt64DynamicProperty(UiControl uiControl) =>
+        public static UInt64DynamicProperty CreateUInt64DynamicProperty(UiControl uiControl) =>
             new UInt64DynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static FloatDynamicProperty CreateteFloatDynamicProperty(UiControl uiControl) =>
+        public static FloatDynamicProperty CreateFloatDynamicProperty(UiControl uiControl) =>
             new FloatDynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
 
-        public static DoubleDynamicProperty CreateteDoubleynamicProperty(UiControl uiControl) =>
+        public static DoubleDynamicProperty CreateDoubleDynamicProperty(UiControl uiControl) =>
             new DoubleDynamicProperty(uiControl.Default, uiControl.Increment, uiControl.Min, uiControl.Max, uiControl.FontSize) { Id = uiControl.ParameterId };
     }
 }

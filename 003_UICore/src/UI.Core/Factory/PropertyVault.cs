@@ -120,7 +120,7 @@ namespace UI.Core.Factory
 
         StringDynamicProperty HandleStringDynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            StringDynamicProperty stringDynamicProperty = PropertyObjectCreator.CreateteStringDynamicProperty(uiControl);
+            StringDynamicProperty stringDynamicProperty = PropertyObjectCreator.CreateStringDynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, stringDynamicProperty);
             if (string.IsNullOrEmpty(uiControl.List))
             {
@@ -133,7 +133,7 @@ namespace UI.Core.Factory
 
         ByteDynamicProperty HandleByteDynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var byteDynamicProperty = PropertyObjectCreator.CreateteByteDynamicProperty(uiControl);
+            var byteDynamicProperty = PropertyObjectCreator.CreateByteDynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, byteDynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -162,7 +162,7 @@ namespace UI.Core.Factory
 
         Int16DynamicProperty HandleInt16DynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var int16DynamicProperty = PropertyObjectCreator.CreateteInt16DynamicProperty(uiControl);
+            var int16DynamicProperty = PropertyObjectCreator.CreateInt16DynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, int16DynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -191,7 +191,7 @@ namespace UI.Core.Factory
 
         UInt16DynamicProperty HandleUInt16DynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var uint16DynamicProperty = PropertyObjectCreator.CreateteUInt16DynamicProperty(uiControl);
+            var uint16DynamicProperty = PropertyObjectCreator.CreateUInt16DynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, uint16DynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -220,7 +220,7 @@ namespace UI.Core.Factory
 
         Int32DynamicProperty HandleInt32DynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var int32DynamicProperty = PropertyObjectCreator.CreateteInt32DynamicProperty(uiControl);
+            var int32DynamicProperty = PropertyObjectCreator.CreateInt32DynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, int32DynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -249,7 +249,7 @@ namespace UI.Core.Factory
 
         UInt32DynamicProperty HandleUInt32DynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var uint32DynamicProperty = PropertyObjectCreator.CreateteUInt32DynamicProperty(uiControl);
+            var uint32DynamicProperty = PropertyObjectCreator.CreateUInt32DynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, uint32DynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -278,7 +278,7 @@ namespace UI.Core.Factory
 
         Int64DynamicProperty HandleInt64DynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var int64DynamicProperty = PropertyObjectCreator.CreateteInt64DynamicProperty(uiControl);
+            var int64DynamicProperty = PropertyObjectCreator.CreateInt64DynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, int64DynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -307,7 +307,7 @@ namespace UI.Core.Factory
 
         UInt64DynamicProperty HandleUInt64DynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var uint64DynamicProperty = PropertyObjectCreator.CreateteUInt64DynamicProperty(uiControl);
+            var uint64DynamicProperty = PropertyObjectCreator.CreateUInt64DynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, uint64DynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -336,7 +336,7 @@ namespace UI.Core.Factory
 
         FloatDynamicProperty HandleFloatDynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var floatDynamicProperty = PropertyObjectCreator.CreateteFloatDynamicProperty(uiControl);
+            var floatDynamicProperty = PropertyObjectCreator.CreateFloatDynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, floatDynamicProperty);
 
             if (uiControl.MinId != 0)
@@ -365,7 +365,7 @@ namespace UI.Core.Factory
 
         DoubleDynamicProperty HandleDoubleDynamicPropertyGeneration(UiControl uiControl, string parameterGroupName)
         {
-            var doubleDynamicProperty = PropertyObjectCreator.CreateteDoubleynamicProperty(uiControl);
+            var doubleDynamicProperty = PropertyObjectCreator.CreateDoubleDynamicProperty(uiControl);
             DynamicProperties.Add(uiControl.ParameterId, doubleDynamicProperty);
 
             if (uiControl.MinId != 0)
